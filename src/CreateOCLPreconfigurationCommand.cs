@@ -140,7 +140,7 @@ namespace milavan.BIMDesign.OCL
         {
             string templateFile = "";
             // The part library must be attached before any CreateCellFromLib call that names it.
-            templateFile = MIVATECSystem.Instance.DgnlibTempaltePath+ "\\腕臂零配件.dgnlib";
+            templateFile = EBDSystem.Instance.DgnlibTempaltePath+ "\\腕臂零配件.dgnlib";
             KSJCell.AttachLibrary(templateFile);
 
             int column_num = -1;
@@ -150,7 +150,7 @@ namespace milavan.BIMDesign.OCL
             if (railpointobject == null) {
                 return false;
             }
-            NavFileObject navfileobject = railpointobject.GetNavFileObjectFromActiveDgnFile(milavan.BIMDesign.Core.MIVATECEnum.CivilTypes.OCL);
+            NavFileObject navfileobject = railpointobject.GetNavFileObjectFromActiveDgnFile(milavan.BIMDesign.Core.EBDEnum.CivilTypes.OverheadLine);
             if (navfileobject == null || string.IsNullOrEmpty(navfileobject.milavanCode)) {
                 return false;
             }
@@ -1281,7 +1281,7 @@ namespace milavan.BIMDesign.OCL
             ActiveObjectSpace.StartTransientMode();
             Corridor corridor = KSJ.SDK.CivilCorridor.CorridorTools.NewCorridor(alignment, alignment.Name, ActiveObjectSpace, Model);
             ActiveObjectSpace.PersistChanges(corridor);
-            string itlPath = Path.Combine(MIVATECSystem.Instance.AppDataTemplatesPath, "line.itl");
+            string itlPath = Path.Combine(EBDSystem.Instance.AppDataTemplatesPath, "line.itl");
             CorridorTools.AddCorridorDrop(corridor, itlPath, "接触线01", 0, alignment.PlanGeometry.Length, 20, ActiveObjectSpace, Model);
             ActiveObjectSpace.PersistTransients();
 
@@ -1305,7 +1305,7 @@ namespace milavan.BIMDesign.OCL
 
             string cablecellFile;
             {
-                cablecellFile = MIVATECSystem.Instance.DgnlibTempaltePath + "\\隧外区间接触网族库文件\\5、接触悬挂\\线夹\\吊弦及弹性吊索线夹.dgnlib";
+                cablecellFile = EBDSystem.Instance.DgnlibTempaltePath + "\\隧外区间接触网族库文件\\5、接触悬挂\\线夹\\吊弦及弹性吊索线夹.dgnlib";
                 KSJCell.AttachLibrary(cablecellFile);
 
                 for (int i = 0; i < cantactPoint2.Count - 1; i++)
@@ -1521,7 +1521,7 @@ namespace milavan.BIMDesign.OCL
 
                 Corridor corridor1 = KSJ.SDK.CivilCorridor.CorridorTools.NewCorridor(alignment3, alignment3.Name, ActiveObjectSpace, Model);
                 ActiveObjectSpace.PersistChanges(corridor1);
-                string itlfile = Path.Combine(MIVATECSystem.Instance.AppDataTemplatesPath, "line.itl");
+                string itlfile = Path.Combine(EBDSystem.Instance.AppDataTemplatesPath, "line.itl");
 
                 // The messenger is produced the same way as the contact wire, using the "承力索"
                 // template instead.
@@ -1570,6 +1570,53 @@ namespace milavan.BIMDesign.OCL
             return E * x * (L - x) / (2.0 * T0) + (H1 - H2) * x / L;
         }
 
+        /// <summary>
+        /// 添加视图: one drawing model per column, named by the column code, holding a copy of the
+        /// column's assembly seen from the side (X across, Z up), a dimension line with its
+        /// length for each DimInfos, and the column's scene and preconfiguration values as text.
+        /// A model of that name already there is left as it is.
+        /// </summary>
+        private void OutDrawing(Element element, string columnCode, List<DimInfos> lstDim, List<SceneInfos> lstSceneInfos, List<PreconfigurationInfos> lstPreconfigurationInfos, string navFilePath)
+        {
+            if (element == null || Ishave(columnCode))
+            {
+                return;
+            }
+            DgnModelStatus status;
+            DgnModel drawing = GeneralUtil.ActiveFile.CreateNewModel(out status, columnCode, DgnModelType.Drawing, false, null);
+            if (drawing == null)
+            {
+                return;
+            }
+            // A quarter turn about X lays the upright XZ plane of the assembly onto the sheet.
+            List<Element> parts = new List<Element>() { element.Clone() };
+            foreach (DimInfos dim in lstDim)
+            {
+                parts.Add(KSJApplication.CreateLineElement2(dim.ptStart, dim.ptEnd));
+                parts.Add(new TextElement(dim.dLength.ToString("0"), (dim.ptStart + dim.ptEnd) * 0.5, 0.05));
+            }
+            List<string> texts = new List<string>() { "支柱号: " + columnCode };
+            foreach (SceneInfos scene in lstSceneInfos.FindAll(x => x.ColumnCode == columnCode))
+            {
+                texts.Add(string.Format("接触线高度差 {0}  导线支撑高度差 {1}  Hs {2}  Hx {3}  跨中弛度 {4}  支柱高度 {5}", scene.CantactHigh, scene.a, scene.Hs, scene.Hx, scene.Xl, scene.H));
+            }
+            foreach (PreconfigurationInfos info in lstPreconfigurationInfos.FindAll(x => x.ColumnCode == columnCode))
+            {
+                texts.Add(string.Format("L4 {0}  L5 {1}  X11 {2}", info.L4, info.L5, info.X11));
+            }
+            for (int i = 0; i < texts.Count; i++)
+            {
+                parts.Add(new TextElement(texts[i], new DPoint3d(0, 0, -0.5 - 0.3 * i), 0.15));
+            }
+            KSJModel.ActivateAndDisplay(columnCode);
+            foreach (Element part in parts)
+            {
+                MSUtil.Rotate(part, 0, DPoint3d.Zero, -Math.PI / 2);
+                part.AddToModel();
+            }
+            KSJView.MakeThreeDViewActive();
+        }
+
         private bool Ishave(string name)
         {
             bool flag = false;
@@ -1601,7 +1648,7 @@ namespace milavan.BIMDesign.OCL
 
 
 
-            string filePath = Path.Combine(MIVATECSystem.Instance.AppDataTemplatesPath, "腕臂预配零件统计.xlsx");
+            string filePath = Path.Combine(EBDSystem.Instance.AppDataTemplatesPath, "腕臂预配零件统计.xlsx");
             if (!Directory.Exists(filePath))
             {
                 //根据工区组成文件

@@ -41,6 +41,22 @@ namespace milavan.BIMDesign.OCL
         {
         }
 
+        protected CreateOCLSectionModelsCommand(string name)
+            : base(name)
+        {
+        }
+
+        /// <summary>
+        /// Whether the masts are placed as station masts (see PublicFunMethods.CreateOCLModel).
+        /// </summary>
+        protected virtual bool IsStation
+        {
+            get
+            {
+                return false;
+            }
+        }
+
         protected override void OnBeforeRestartCommand()
         {
         }
@@ -182,7 +198,7 @@ namespace milavan.BIMDesign.OCL
                 {
                     return;
                 }
-                NavFileObject tempNavFileObj = tempRailPointObj.GetNavFileObjectFromActiveDgnFile(EBDEnum.CivilTypes.铺画图);
+                NavFileObject tempNavFileObj = tempRailPointObj.GetNavFileObjectFromActiveDgnFile(Core.EBDEnum.CivilTypes.OverheadLine);
                 if (tempNavFileObj == null || string.IsNullOrEmpty(tempNavFileObj.milavanCode))
                 {
                     return;
@@ -246,7 +262,7 @@ namespace milavan.BIMDesign.OCL
                         }
                         // strDataList is passed by reference, so data text builds up across all
                         // routes and goes into one file.
-                        List<Element> cellList = PublicFunMethods.CreateOCLModel(mastAndBracketModel[i], ref strDataList, false);
+                        List<Element> cellList = PublicFunMethods.CreateOCLModel(mastAndBracketModel[i], ref strDataList, IsStation);
                         if (cellList.Count > 0)
                         {
                             int flag = 1;

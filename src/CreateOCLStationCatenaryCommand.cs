@@ -7,7 +7,6 @@ using milavan.BIMDesign.Core;
 using milavan.BIMDesign.Core.EBDEnum;
 using milavan.BIMDesign.DB;
 using milavan.BIMDesign.Model;
-using milavan.BIMDesign.Model.DgnAttachmentAssist;
 using milavan.BIMDesign.UI;
 using KSJ.SDK.Command.KSJCommand;
 using KSJ.SDK.CivilCorridor;
@@ -94,6 +93,26 @@ namespace milavan.BIMDesign.OCL
             //退出
             Exit();
             return true;
+        }
+
+        /// <summary>
+        /// Builds the wires of every anchor section of the active site as station wires, then each
+        /// route's additional lines from the cells in the model.
+        /// </summary>
+        private void PersistForState()
+        {
+            try
+            {
+                string railPointCode = ProjectManager.Instance.ActiveRailPointCode;
+                List<OCLAdditionalLineModelOne> ones = new OCLAdditionalLineModelOne().GetOCLAdditionalLineModelOne(railPointCode);
+                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code, false), true, ones.Select(x => x.AnchorSectionCode),
+                    (routeCode, line, itemtypes) => PublicFunMethods.CreateAdditionalLine(ActiveObjectSpace, Model, routeCode, line, GetCells(), true));
+                KSJKeyIn.KeyIn("EBDCmd FitAllView");
+            }
+            catch (Exception ex)
+            {
+                MessageCenter.Instance.ShowErrorMessage("创建车站接触网导线失败", ex.Message, true);
+            }
         }
 
         #region Percise

@@ -1,13 +1,9 @@
-using Bentley.CifNET.Civil;
 using Bentley.CifNET.GeometryModel;
-using Bentley.CifNET.LinearGeometry.Util;
-using Bentley.Collections;
 using Bentley.DgnPlatformNET.Elements;
 using Bentley.GeometryNET;
 using Bentley.MstnPlatformNET;
 using milavan.BIMDesign.Core;
 using milavan.BIMDesign.DB;
-using milavan.BIMDesign.DB.CommandOperation;
 using milavan.BIMDesign.Core.EBDEnum;
 using milavan.BIMDesign.UI;
 using KSJ.SDK.Command.KSJCommand;
@@ -15,7 +11,6 @@ using KSJ.SDK.CivilCorridor;
 using KSJ.SDK.PlatformNET;
 using KSJ.SDK.PlatformNET.Helper;
 using KSJ.SDK.PlatformNET.ItemType;
-using KSJ.SDK.PlatformNET.Output;
 using KSJ.SDK.Tools;
 using System;
 using System.Collections.Generic;
@@ -26,7 +21,6 @@ using milavan.BIMDesign.ItemType;
 using Bentley.DgnPlatformNET;
 using KSJ.SDK.MstnNet;
 using milavan.BIMDesign.Model;
-using milavan.BIMDesign.Model.DgnAttachmentAssist;
 
 namespace milavan.BIMDesign.OCL
 {
@@ -200,7 +194,7 @@ namespace milavan.BIMDesign.OCL
                 {
                     return;
                 }
-                NavFileObject navFile = rp.GetNavFileObjectFromActiveDgnFile(CivilTypes.Route);
+                NavFileObject navFile = rp.GetNavFileObjectFromActiveDgnFile(CivilTypes.OverheadLine);
 
 
                 if (navFile == null || string.IsNullOrEmpty(navFile.milavanCode))

@@ -3,7 +3,7 @@ using milavan.BIMDesign.Core;
 using milavan.BIMDesign.Model;
 using milavan.BIMDesign.UI;
 using KSJ.PublicFunc.MstnNet;
-using KSJ.SDK.Command;
+using KSJ.SDK.Command.KSJCommand;
 using KSJ.SDK.MstnNet;
 using KSJ.SDK.MstnNet.Helper;
 using KSJ.SDK.PlatformNET.Helper;
@@ -17,7 +17,7 @@ namespace milavan.BIMDesign.OCL
     /// <summary>
     /// 预配文件导出命令
     /// </summary>
-    internal class ExportOCLPreplanFileCommand : KSJCommand.KSJGeometryCommand
+    internal class ExportOCLPreplanFileCommand : KSJGeometryCommand
     {
         private const string COMMAND_STRING = "EBDOCLCmd ExportOCLPreplanFile";
         private string mAnchorCode = string.Empty;
@@ -94,7 +94,7 @@ namespace milavan.BIMDesign.OCL
                 return false;
             }
             //获取当前正线
-            NavFileObject fileNav = ptNav.GetNavFileObjectFromActiveDgnFile(EBDEnum.CivilTypes.ct_NavAnchorFile);
+            NavFileObject fileNav = ptNav.GetNavFileObjectFromActiveDgnFile(Core.EBDEnum.CivilTypes.OverheadLine);
             // The active file must belong to an anchor section with a code, otherwise nothing is
             // exported.
             if (fileNav == null || string.IsNullOrEmpty(fileNav.milavanCode))

@@ -7,23 +7,18 @@ using Bentley.DgnPlatformNET;
 using Bentley.DgnPlatformNET.DgnEC;
 using Bentley.DgnPlatformNET.Elements;
 using Bentley.CifNET.Model;
-using Bentley.CifNET.Model.Geoms;
-using Bentley.CifNET.Model.Attributes;
 using Bentley.CifNET.GeometryModel;
-using Bentley.CifNET.GeometryModel.SDK;
-using Bentley.CifNET.GeometryModel.SDK.Model;
 using Bentley.GeometryNET;
 using milavan.BIMDesign.DB;
 using milavan.BIMDesign.Model;
 using KSJ.SDK.PlatformNET.ItemType;
 using milavan.BIMDesign.ItemType;
-using KSJ.SDK.DomainModel.Alignment;
 using System.IO;
 using milavan.BIMDesign.Core;
 using Bentley.MstnPlatformNET;
 using KSJ.SDK.Tools;
-using Bentley.GeometryNET.Structs;
 using KSJ.SDK.MstnNet;
+using KSJ.SDK.CivilCorridor;
 using System.Diagnostics;
 using System.Windows.Forms;
 using milavan.BIMDesign.UI;
@@ -143,7 +138,7 @@ namespace milavan.BIMDesign.OCL
             for (int i = 0; i < elements.Count; i++)
             {
                 Element e = elements[i];
-                if (e.ElementType == MSElementType.Cell_Header)
+                if (e.ElementType == MSElementType.CellHeader)
                 {
                     CellHeaderElement c = e as CellHeaderElement;
                     if (c != null)
@@ -170,7 +165,7 @@ namespace milavan.BIMDesign.OCL
                     return;
                 }
                 //当前模型
-                NavFileObject nCM = nRP.GetNavFileObjectFromActiveDgnFile(EBDEnum.CivilTypes.OCL);
+                NavFileObject nCM = nRP.GetNavFileObjectFromActiveDgnFile(Core.EBDEnum.CivilTypes.OverheadLine);
                 // Stops unless the active file is registered as an OCL model with a code.
                 if (nCM == null || string.IsNullOrEmpty(nCM.milavanCode))
                 {

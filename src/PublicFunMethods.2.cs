@@ -1041,8 +1041,8 @@ namespace milavan.BIMDesign.OCL
                             DMatrix3d.FromColumns(unitv1.CrossProduct(DVector3d.UnitZ),
                                 DVector3d.UnitZ, unitv1);
                         Element ele = KSJApplication.CreateCircleElement1(centerStart, 7 / 1000.0, matrix3D1, 0);
-                        Element pLinE21 = KSJApplication.CreateLineElement1(lstThreePoint);
-                        Element pSurface2 = KSJApplication.SweepProfileAlongPath3(ele, pLinE21);
+                        Element pLinE23 = KSJApplication.CreateLineElement1(lstThreePoint);
+                        Element pSurface2 = KSJApplication.SweepProfileAlongPath3(ele, pLinE23);
                         if (pSurface2 != null)
                         {
                             lstElem.Add(pSurface2);

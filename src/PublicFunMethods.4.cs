@@ -107,16 +107,16 @@ namespace milavan.BIMDesign.OCL
                             if (standardTunnelmodel.ColumnCode != newinfo.ColumnCode)
                             {
                                 standardHardbeamModel = new HardbeamMastAndBracketModel(ProjectManager.Instance.ActiveRailPointCode, newinfo.ColumnCode);
-                                pathName = MIVATECSystem.Instance.DgnlibTempaltePath + "\\" + standardHardbeamModel.AdditionalLine1Type;
+                                pathName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + standardHardbeamModel.AdditionalLine1Type;
                             }
                             else
                             {
-                                pathName = MIVATECSystem.Instance.DgnlibTempaltePath + "\\" + standardTunnelmodel.AdditionalLine1Type;
+                                pathName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + standardTunnelmodel.AdditionalLine1Type;
                             }
                         }
                         else
                         {
-                            pathName = MIVATECSystem.Instance.DgnlibTempaltePath + "\\" + standardmodel.AdditionalLine1Type;
+                            pathName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + standardmodel.AdditionalLine1Type;
                         }
                         //附加导线 仅支持一种类型
                         strAdditionalLine1Name = System.IO.Path.GetFileName(pathName);
@@ -398,7 +398,7 @@ namespace milavan.BIMDesign.OCL
                         objectSpace.StartTransientMode();
                         Corridor impactCorridor = CorridorTools.NewCorridor(alignment2, alignment2.Name, objectSpace, geometricModel);
                         objectSpace.PersistChanges(impactCorridor);
-                        string fullPath = System.IO.Path.Combine(MIVATECSystem.Instance.AppDataTemplatesPath, "line.itl");
+                        string fullPath = System.IO.Path.Combine(EBDSystem.Instance.AppDataTemplatesPath, "line.itl");
                         // The template "承力索" is applied along the whole alignment length at an
                         // interval of 20.
                         CorridorTools.AddCorridorDrop(impactCorridor, fullPath, "承力索", 0, alignment2.PlanGeometry.Length, 20, objectSpace, geometricModel);
@@ -485,7 +485,7 @@ namespace milavan.BIMDesign.OCL
                         objectSpace.StartTransientMode();
                         Corridor impactCorridor = CorridorTools.NewCorridor(alignment2, alignment2.Name, objectSpace, geometricModel);
                         objectSpace.PersistChanges(impactCorridor);
-                        string fullPath = System.IO.Path.Combine(MIVATECSystem.Instance.AppDataTemplatesPath, "line.itl");
+                        string fullPath = System.IO.Path.Combine(EBDSystem.Instance.AppDataTemplatesPath, "line.itl");
                         CorridorTools.AddCorridorDrop(impactCorridor, fullPath, "承力索", 0, alignment2.PlanGeometry.Length, 20, objectSpace, geometricModel);
                         objectSpace.PersistTransients();
                         foreach (GeometricEntity item in impactCorridor.GetGeometricEntitiesForExport())

@@ -8,7 +8,6 @@ using KSJ.SDK.CivilNet;
 using KSJ.SDK.DomainModel;
 using KSJ.SDK.MstnNet;
 using KSJ.SDK.PlatformNET.ItemType;
-using KSJ.SDK.Tools.Utils;
 using Bentley.CifNET.GeometryModel;
 using Bentley.CifNET.GeometryModel.RoadwayDesigner;
 using Bentley.CifNET.LinearGeometry;

@@ -104,7 +104,7 @@ namespace milavan.BIMDesign.OCL
                 NavRailPointObject activeRailPointObject = milavan.BIMDesign.UI.ProjectManager.Instance.ActiveRailPoint;
                 if (activeRailPointObject == null)
                     return;
-                NavFileObject activeHorFileObject = activeRailPointObject.GetNavFileObjectFromActiveDgnFile(CivilTypes.horfile);
+                NavFileObject activeHorFileObject = activeRailPointObject.GetNavFileObjectFromActiveDgnFile(CivilTypes.OverheadLine);
                 // Needs an active rail point and a horizontal alignment file with a code.
                 // Otherwise the command does nothing beyond exiting.
                 if (activeHorFileObject == null || string.IsNullOrEmpty(activeHorFileObject.milavanCode))
@@ -518,10 +518,7 @@ namespace milavan.BIMDesign.OCL
                                                         columnDt.TryGetValue(drawNo1, out valueDt);
                                                         bracket.route_code = routeModel.Route.route_code;
                                                         bracket.rail_point_code = model.RailPointCode;
-                                                        // The station here comes from __CX, which is 0, not
-                                                        // from beginpostion, so it is the station at the
-                                                        // start of the alignment.
-                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, __CX);
+                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, beginpostion);
                                                         bracket.corresponding_route = routName;
                                                         if (isLeft)
                                                         {

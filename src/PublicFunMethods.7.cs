@@ -1,0 +1,88 @@
+using Bentley.CifNET.GeometryModel;
+using Bentley.CifNET.Objects;
+using Bentley.DgnPlatformNET.DgnEC;
+using Bentley.DgnPlatformNET.Elements;
+using Bentley.MstnPlatformNET;
+using milavan.BIMDesign.ItemType;
+using milavan.BIMDesign.Model;
+using milavan.BIMDesign.UI;
+using KSJ.SDK.MstnNet;
+using KSJ.SDK.PlatformNET.ItemType;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace milavan.BIMDesign.OCL
+{
+    public partial class PublicFunMethods
+    {
+        /// <summary>
+        /// 按锚段生成全部接触线、承力索和吊弦，再生成附加线
+        /// Rebuilds every anchor section of the active site's catenary rows, route by route (the
+        /// flow of ModifyOCLModelCommand, for all sections). routeName turns a route code into
+        /// the alignment's name; additionalLines builds one route's additional lines. Elements
+        /// tagged with a section code (old wires and additional lines) are deleted at the end.
+        /// The problem list goes to the .txt beside the drawing.
+        /// </summary>
+        public static void CreateCatenary(IObjectSpace objectSpace, GeometricModel geometricModel, Func<string, string> routeName, bool bStation,
+            IEnumerable<string> additionalSections, Action<string, LinearEntity2dInPlan, List<OCLProjectInfosItemType>> additionalLines)
+        {
+            List<OCLCatenaryModel> catenaryModels = new OCLCatenaryModel().GetOCLCatenaryModel(ProjectManager.Instance.ActiveRailPointCode);
+            List<OCLProjectInfosItemType> itemtypes = new List<OCLProjectInfosItemType>();
+            foreach (IDgnECInstance each in KSJItemType.FindAllInstance<OCLProjectInfosItemType>(Session.Instance.GetActiveDgnModel()))
+            {
+                OCLProjectInfosItemType itemtype = new OCLProjectInfosItemType(each);
+                itemtype.Detach();
+                itemtypes.Add(itemtype);
+            }
+            List<string> sections = catenaryModels.Select(x => x.AnchorSectionCode).Concat(additionalSections).Distinct().ToList();
+            List<Element> delete_itemtypes = itemtypes.Where(x => sections.Contains(x.ColumnCode)).Select(x => x.ItemTypeElement).ToList();
+            List<string> errorColumnCodes = new List<string>();
+            foreach (string routeCode in catenaryModels.Select(x => x.RouteCode).Distinct().ToList())
+            {
+                string name = routeName(routeCode);
+                LinearEntity2dInPlan line = name == null ? null : LinearEntityTools.GetLinearEntityFromName(name, geometricModel) as LinearEntity2dInPlan;
+                if (line == null)
+                {
+                    continue;
+                }
+                List<OCLCatenaryModel> routeModels = catenaryModels.FindAll(x => x.RouteCode == routeCode);
+                foreach (string section in routeModels.Select(x => x.AnchorSectionCode).Distinct().ToList())
+                {
+                    List<OCLCatenaryModel> dmodels = routeModels.FindAll(x => x.AnchorSectionCode == section);
+                    List<MastAndBracketInfo> infos = new List<MastAndBracketInfo>();
+                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}接触线，承力索和吊弦……", line.Name, section), 0, dmodels.Count);
+                    for (int i = 0; i < dmodels.Count; i++)
+                    {
+                        List<Element> columnElements = itemtypes.Where(x => x.ColumnCode == dmodels[i].ColumnCode).Select(x => x.ItemTypeElement).ToList();
+                        MastAndBracketInfo info = GetMBInfos(columnElements, dmodels[i], ref errorColumnCodes, bStation);
+                        if (info.ColumnCode == dmodels[i].ColumnCode)
+                        {
+                            infos.Add(info);
+                        }
+                        KSJProgressBar.UpdateProgressBar(i + 1, dmodels[i].ColumnCode);
+                    }
+                    if (infos.Count > 0)
+                    {
+                        CreateCable(objectSpace, geometricModel, infos, line, section, bStation);
+                    }
+                    KSJProgressBar.EndProgressBar();
+                }
+                additionalLines(routeCode, line, itemtypes);
+            }
+            foreach (Element element in delete_itemtypes)
+            {
+                element.DeleteFromModel();
+            }
+            if (errorColumnCodes.Count > 0)
+            {
+                string strPath = Path.ChangeExtension(GeneralUtil.ComApp.ActiveDesignFile.FullName, "txt");
+                File.WriteAllLines(strPath, errorColumnCodes, Encoding.Default);
+                Process.Start(strPath);
+            }
+        }
+    }
+}
