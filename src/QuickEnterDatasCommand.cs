@@ -1995,6 +1995,7 @@ namespace milavan.BIMDesign.OCL
 
             for (int i = 0; i < bmRouteJDs.Count; i++)
             {
+                distance1 = distance2;
                 distance2 += bmRouteJDs[i].block_length;
                 if (distance1 < distance && distance < distance2)
                 {
