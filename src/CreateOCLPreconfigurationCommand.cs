@@ -1573,8 +1573,8 @@ namespace milavan.BIMDesign.OCL
         /// <summary>
         /// 添加视图: one drawing model per column, named by the column code, holding a copy of the
         /// column's assembly seen from the side (X across, Z up), a dimension line with its
-        /// length for each DimInfos, and the column's scene and preconfiguration values as text.
-        /// A model of that name already there is left as it is.
+        /// length for each DimInfos, and the column's scene and preconfiguration values as text
+        /// under the assembly. A model of that name already there is left as it is.
         /// </summary>
         private void OutDrawing(Element element, string columnCode, List<DimInfos> lstDim, List<SceneInfos> lstSceneInfos, List<PreconfigurationInfos> lstPreconfigurationInfos, string navFilePath)
         {
@@ -1588,27 +1588,43 @@ namespace milavan.BIMDesign.OCL
             {
                 return;
             }
-            // A quarter turn about X lays the upright XZ plane of the assembly onto the sheet.
-            List<Element> parts = new List<Element>() { element.Clone() };
+            // The copy is moved back onto the column's own XZ plane (the caller leaves it
+            // column_num·50 along Y), so the sheet is flat.
+            Element copy = element.Clone();
+            MSUtil.Move(copy, new DPoint3d(0, -((DisplayableElement)element).Origin.Y, 0));
+            List<Element> parts = new List<Element>() { copy };
+            // Dimensions stand off their pipe, 0.12 m per step in the order given (short to long):
+            // above the upper pipe (nType 0) and the positioning tube (2), below the lower pipe (1).
+            Dictionary<int, int> steps = new Dictionary<int, int>();
             foreach (DimInfos dim in lstDim)
             {
-                parts.Add(KSJApplication.CreateLineElement2(dim.ptStart, dim.ptEnd));
-                parts.Add(new TextElement(dim.dLength.ToString("0"), (dim.ptStart + dim.ptEnd) * 0.5, 0.05));
+                int step;
+                steps[dim.nType] = step = (steps.ContainsKey(dim.nType) ? steps[dim.nType] : 0) + 1;
+                DVector3d along = dim.ptEnd - dim.ptStart;
+                along.NormalizeInPlace();
+                DVector3d side = new DVector3d(-along.Z, 0, along.X) * (dim.nType == 1 ? -0.12 * step : 0.12 * step);
+                DPoint3d a = DPoint3d.Add(dim.ptStart, side, 1), b = DPoint3d.Add(dim.ptEnd, side, 1);
+                parts.Add(KSJApplication.CreateLineElement1(new List<DPoint3d>() { dim.ptStart, a, b, dim.ptEnd }));
+                parts.Add(new TextElement(dim.dLength.ToString("0"), (a + b) * 0.5 + new DVector3d(0, 0, 0.015), 0.05));
             }
             List<string> texts = new List<string>() { "支柱号: " + columnCode };
             foreach (SceneInfos scene in lstSceneInfos.FindAll(x => x.ColumnCode == columnCode))
             {
-                texts.Add(string.Format("接触线高度差 {0}  导线支撑高度差 {1}  Hs {2}  Hx {3}  跨中弛度 {4}  支柱高度 {5}", scene.CantactHigh, scene.a, scene.Hs, scene.Hx, scene.Xl, scene.H));
+                texts.Add(string.Format("接触线高度差 {0}  导线支撑高度差 {1}  Hs {2}  Hx {3}", scene.CantactHigh, scene.a, scene.Hs, scene.Hx));
+                texts.Add(string.Format("跨中弛度 {0}  支柱高度 {1}", scene.Xl, scene.H));
             }
             foreach (PreconfigurationInfos info in lstPreconfigurationInfos.FindAll(x => x.ColumnCode == columnCode))
             {
                 texts.Add(string.Format("L4 {0}  L5 {1}  X11 {2}", info.L4, info.L5, info.X11));
             }
+            // The text block starts 0.5 m under the lowest dimensioned point or the lower base (Hx, mm).
+            double top = lstDim.Select(d => Math.Min(d.ptStart.Z, d.ptEnd.Z)).Concat(lstSceneInfos.FindAll(x => x.ColumnCode == columnCode).Select(x => x.Hx * 0.001)).DefaultIfEmpty(0).Min() - 0.5;
             for (int i = 0; i < texts.Count; i++)
             {
-                parts.Add(new TextElement(texts[i], new DPoint3d(0, 0, -0.5 - 0.3 * i), 0.15));
+                parts.Add(new TextElement(texts[i], new DPoint3d(0, 0, top - 0.2 * i), 0.1));
             }
             KSJModel.ActivateAndDisplay(columnCode);
+            // A quarter turn about X lays the upright XZ plane of the assembly onto the sheet.
             foreach (Element part in parts)
             {
                 MSUtil.Rotate(part, 0, DPoint3d.Zero, -Math.PI / 2);

@@ -123,29 +123,14 @@ namespace milavan.BIMDesign.OCL
         }
 
         /// <summary>
-        /// Builds the wires of every anchor section of the active site, then the additional lines
-        /// of kinds one and two section by section.
+        /// Builds the wires of every anchor section of the active site, then its additional lines
+        /// of kinds one and two (PublicFunMethods.CreateCatenary).
         /// </summary>
         private void PersistForState()
         {
             try
             {
-                string railPointCode = ProjectManager.Instance.ActiveRailPointCode;
-                List<OCLAdditionalLineModelOne> ones = new OCLAdditionalLineModelOne().GetOCLAdditionalLineModelOne(railPointCode);
-                List<OCLAdditionalLineModelTwo> twos = new OCLAdditionalLineModelTwo().GetOCLAdditionalLineModelTwo(railPointCode);
-                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code)?.route_name, false,
-                    ones.Select(x => x.AnchorSectionCode).Concat(twos.Select(x => x.AnchorSectionCode)),
-                    (routeCode, line, itemtypes) =>
-                    {
-                        foreach (string section in ones.FindAll(x => x.RouteCode == routeCode).Select(x => x.AnchorSectionCode).Distinct())
-                        {
-                            PublicFunMethods.CreateAdditionalLineOne(ActiveObjectSpace, Model, line, itemtypes, ones.FindAll(x => x.RouteCode == routeCode && x.AnchorSectionCode == section), section, false);
-                        }
-                        foreach (string section in twos.FindAll(x => x.RouteCode == routeCode).Select(x => x.AnchorSectionCode).Distinct())
-                        {
-                            PublicFunMethods.CreateAdditionalLineTwo(ActiveObjectSpace, Model, line, itemtypes, twos.FindAll(x => x.RouteCode == routeCode && x.AnchorSectionCode == section), section, false);
-                        }
-                    });
+                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code)?.route_name, false);
                 KSJKeyIn.KeyIn("EBDCmd FitAllView");
             }
             catch (System.Exception ex)

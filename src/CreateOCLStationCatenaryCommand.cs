@@ -96,17 +96,14 @@ namespace milavan.BIMDesign.OCL
         }
 
         /// <summary>
-        /// Builds the wires of every anchor section of the active site as station wires, then each
-        /// route's additional lines from the cells in the model.
+        /// Builds the wires of every anchor section of the active site as station wires, then its
+        /// additional lines of kind one (PublicFunMethods.CreateCatenary).
         /// </summary>
         private void PersistForState()
         {
             try
             {
-                string railPointCode = ProjectManager.Instance.ActiveRailPointCode;
-                List<OCLAdditionalLineModelOne> ones = new OCLAdditionalLineModelOne().GetOCLAdditionalLineModelOne(railPointCode);
-                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code, false), true, ones.Select(x => x.AnchorSectionCode),
-                    (routeCode, line, itemtypes) => PublicFunMethods.CreateAdditionalLine(ActiveObjectSpace, Model, routeCode, line, GetCells(), true));
+                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code, false), true);
                 KSJKeyIn.KeyIn("EBDCmd FitAllView");
             }
             catch (Exception ex)

@@ -67,9 +67,10 @@ namespace milavan.BIMDesign.OCL
                 List<DPoint3d> lsPW = new List<DPoint3d>();//PW的点
                 List<DPoint3d> lsAllPW = new List<DPoint3d>();//所有PW的匀点点
                 List<AdditionalLineInfo> placeCount = new List<AdditionalLineInfo>();//装置集合
-                // This is a substring match, so a longer code that contains anchorName also
-                // counts. placeModels order decides which mast is first and which is last.
-                foreach (var item in placeModels.FindAll(r => r.ColumnCode.Contains(anchorName)))
+                // The section's rows (matched on the section code, as CreateAdditionalLineTwo
+                // does; matching the column code found none). placeModels order decides which
+                // mast is first and which is last.
+                foreach (var item in placeModels.FindAll(r => r.AnchorSectionCode == anchorName))
                 {
                     nn++;
                     AdditionalLineInfo info = new AdditionalLineInfo();

@@ -6,6 +6,7 @@ using Bentley.MstnPlatformNET;
 using milavan.BIMDesign.ItemType;
 using milavan.BIMDesign.Model;
 using milavan.BIMDesign.UI;
+using KSJ.SDK.CivilCorridor;
 using KSJ.SDK.MstnNet;
 using KSJ.SDK.PlatformNET.ItemType;
 using System;
@@ -21,16 +22,20 @@ namespace milavan.BIMDesign.OCL
     {
         /// <summary>
         /// 按锚段生成全部接触线、承力索和吊弦，再生成附加线
-        /// Rebuilds every anchor section of the active site's catenary rows, route by route (the
-        /// flow of ModifyOCLModelCommand, for all sections). routeName turns a route code into
-        /// the alignment's name; additionalLines builds one route's additional lines. Elements
-        /// tagged with a section code (old wires and additional lines) are deleted at the end.
-        /// The problem list goes to the .txt beside the drawing.
+        /// Rebuilds every anchor section of the active site, route by route (the flow of
+        /// ModifyOCLModelCommand, for all sections): the columns' placed cells give their points
+        /// (GetMBInfos), CreateCable builds the wires, then the additional lines of kinds one and
+        /// two; a station builds only kind one, as CreateAdditionalLine does there. routeName turns
+        /// a route code into the alignment's name. Elements tagged with a section code (the old
+        /// wires and additional lines) are deleted at the end. The problem list goes to the .txt
+        /// beside the drawing.
         /// </summary>
-        public static void CreateCatenary(IObjectSpace objectSpace, GeometricModel geometricModel, Func<string, string> routeName, bool bStation,
-            IEnumerable<string> additionalSections, Action<string, LinearEntity2dInPlan, List<OCLProjectInfosItemType>> additionalLines)
+        public static void CreateCatenary(IObjectSpace objectSpace, GeometricModel geometricModel, Func<string, string> routeName, bool bStation)
         {
-            List<OCLCatenaryModel> catenaryModels = new OCLCatenaryModel().GetOCLCatenaryModel(ProjectManager.Instance.ActiveRailPointCode);
+            string site = ProjectManager.Instance.ActiveRailPointCode;
+            List<OCLCatenaryModel> catenaryModels = new OCLCatenaryModel().GetOCLCatenaryModel(site);
+            List<OCLAdditionalLineModelOne> ones = new OCLAdditionalLineModelOne().GetOCLAdditionalLineModelOne(site);
+            List<OCLAdditionalLineModelTwo> twos = bStation ? new List<OCLAdditionalLineModelTwo>() : new OCLAdditionalLineModelTwo().GetOCLAdditionalLineModelTwo(site);
             List<OCLProjectInfosItemType> itemtypes = new List<OCLProjectInfosItemType>();
             foreach (IDgnECInstance each in KSJItemType.FindAllInstance<OCLProjectInfosItemType>(Session.Instance.GetActiveDgnModel()))
             {
@@ -38,10 +43,10 @@ namespace milavan.BIMDesign.OCL
                 itemtype.Detach();
                 itemtypes.Add(itemtype);
             }
-            List<string> sections = catenaryModels.Select(x => x.AnchorSectionCode).Concat(additionalSections).Distinct().ToList();
+            List<string> sections = catenaryModels.Select(x => x.AnchorSectionCode).Concat(ones.Select(x => x.AnchorSectionCode)).Concat(twos.Select(x => x.AnchorSectionCode)).ToList();
             List<Element> delete_itemtypes = itemtypes.Where(x => sections.Contains(x.ColumnCode)).Select(x => x.ItemTypeElement).ToList();
             List<string> errorColumnCodes = new List<string>();
-            foreach (string routeCode in catenaryModels.Select(x => x.RouteCode).Distinct().ToList())
+            foreach (string routeCode in catenaryModels.Select(x => x.RouteCode).Concat(ones.Select(x => x.RouteCode)).Concat(twos.Select(x => x.RouteCode)).Distinct().ToList())
             {
                 string name = routeName(routeCode);
                 LinearEntity2dInPlan line = name == null ? null : LinearEntityTools.GetLinearEntityFromName(name, geometricModel) as LinearEntity2dInPlan;
@@ -61,6 +66,13 @@ namespace milavan.BIMDesign.OCL
                         MastAndBracketInfo info = GetMBInfos(columnElements, dmodels[i], ref errorColumnCodes, bStation);
                         if (info.ColumnCode == dmodels[i].ColumnCode)
                         {
+                            // GetMBInfos leaves Distance 0; CreateCable puts a centre anchorage's
+                            // drops at its neighbours' distances along the route.
+                            string station = new MastAndBracketModel(site, info.ColumnCode).Station ?? new TunnelMastAndBracketModel(site, info.ColumnCode).Station;
+                            if (station != null)
+                            {
+                                info.Distance = StationEquationTools.GetDistanceFromStationString(line, station);
+                            }
                             infos.Add(info);
                         }
                         KSJProgressBar.UpdateProgressBar(i + 1, dmodels[i].ColumnCode);
@@ -71,7 +83,16 @@ namespace milavan.BIMDesign.OCL
                     }
                     KSJProgressBar.EndProgressBar();
                 }
-                additionalLines(routeCode, line, itemtypes);
+                List<OCLAdditionalLineModelOne> routeOnes = ones.FindAll(x => x.RouteCode == routeCode);
+                foreach (string section in routeOnes.Select(x => x.AnchorSectionCode).Distinct().ToList())
+                {
+                    CreateAdditionalLineOne(objectSpace, geometricModel, line, itemtypes, routeOnes.FindAll(x => x.AnchorSectionCode == section), section, bStation);
+                }
+                List<OCLAdditionalLineModelTwo> routeTwos = twos.FindAll(x => x.RouteCode == routeCode);
+                foreach (string section in routeTwos.Select(x => x.AnchorSectionCode).Distinct().ToList())
+                {
+                    CreateAdditionalLineTwo(objectSpace, geometricModel, line, itemtypes, routeTwos.FindAll(x => x.AnchorSectionCode == section), section, bStation);
+                }
             }
             foreach (Element element in delete_itemtypes)
             {

@@ -484,13 +484,11 @@ namespace milavan.BIMDesign.OCL
                                                 Double __CX = 0;
                                                 if (!data["顺序"].ToString().Contains(".2"))
                                                 {
-                                                    // The offset is tempdistance times the running
-                                                    // counter i, not one fixed step. With t = 49.2,
-                                                    // successive masts move by 0, 49.2, 98.4 and so on
-                                                    // from the previous position. Rows whose 顺序 contains
-                                                    // ".2" keep the previous position, so they share a
-                                                    // mast location with the row before.
-                                                    beginpostion = beginpostion + tempdistance * i;
+                                                    // Each mast is one span on from the previous one
+                                                    // (the section's first stays at its start). Rows whose
+                                                    // 顺序 contains ".2" keep the previous position, so they
+                                                    // share a mast location with the row before.
+                                                    beginpostion = beginpostion + (i > 0 ? tempdistance : 0);
                                                 }
 
 
@@ -895,7 +893,7 @@ namespace milavan.BIMDesign.OCL
                                             {
                                                 position += 2;
                                                 i++;
-                                                beginpostion = beginpostion + tempdistance * i;
+                                                beginpostion = beginpostion + (i > 0 ? tempdistance : 0);
 
 
                                                 if (y % 2 == 1 && qi1 == 0)
@@ -976,11 +974,9 @@ namespace milavan.BIMDesign.OCL
                                                 position += 2;
                                                 i++;
 
-                                                // The end-joint positions continue the same growing
-                                                // step from where the intermediate masts stopped.
                                                 if (!data["顺序"].ToString().Contains(".2"))
                                                 {
-                                                    beginpostion = beginpostion + tempdistance * i;
+                                                    beginpostion = beginpostion + (i > 0 ? tempdistance : 0);
                                                 }
 
 
@@ -1103,6 +1099,7 @@ namespace milavan.BIMDesign.OCL
                                                     if (InTunnel(alignment, beginpostion, tunnelModels))
                                                     {
                                                         drawNo1 = model.MidAnchorDrawnoTunnel;
+                                                        columnDt.TryGetValue(drawNo1, out valueDt);
 
 
                                                         DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
@@ -1395,7 +1392,7 @@ namespace milavan.BIMDesign.OCL
                                         {
                                             position += 2;
                                             i++;
-                                            beginpostion = beginpostion + tempdistance * i;
+                                            beginpostion = beginpostion + (i > 0 ? tempdistance : 0);
 
                                             if (y % 2 == 1 && qi1 == 0)
                                             {
@@ -1532,7 +1529,7 @@ namespace milavan.BIMDesign.OCL
                                             i++;
                                             if (!data["顺序"].ToString().Contains(".2"))
                                             {
-                                                beginpostion = beginpostion + tempdistance * i;
+                                                beginpostion = beginpostion + (i > 0 ? tempdistance : 0);
 
                                             }
 

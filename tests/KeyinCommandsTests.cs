@@ -1,12 +1,21 @@
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using Bentley.MstnPlatformNET;
+using milavan.BIMDesign.Core;
+using milavan.BIMDesign.DB;
 using Xunit;
 
 namespace milavan.BIMDesign.OCL.Tests
 {
     public class KeyinCommandsTests
     {
+        static double[] Origin(XElement element)
+        {
+            return ((string)element.Attribute("Origin")).Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        }
+
         [Fact]
         public void TestKeyinReachesItsMethodThroughTheTable()
         {
@@ -14,6 +23,7 @@ namespace milavan.BIMDesign.OCL.Tests
             {
                 sample.Keyin("EBDOCLCmd TestKeyin");
                 Assert.Contains(sample.Messages, m => m.Contains("milavanBIMDesignOHL TestKeyin"));
+                Assert.False(Host.Keyin("EBDCmd FitAllView"));
             }
         }
 
@@ -24,19 +34,79 @@ namespace milavan.BIMDesign.OCL.Tests
             {
                 sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
                 var elements = sample.Elements();
-                // Masts 1-7 of 正线1 (left) and 2-6 of 正线2 (right): base, mast, cantilever, anchors at 1, 7, 2, 6.
-                Assert.Equal(25, elements.Count);
+                // Masts 1-7 of 正线1 (left) and 2-6 of 正线2 (right): base, mast, cantilever, an additional-line
+                // bracket, anchors at 1, 7, 2, 6.
+                Assert.Equal(32, elements.Count);
                 var wb3 = elements.Single(e => Sample.Property(e, "ID") == "WB-3");
                 Assert.Equal("K10+100.000", Sample.Property(wb3, "Station"));
-                var origin = ((string)wb3.Attribute("Origin")).Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-                // 3.1 left of the track at x = 100, the cantilever 0.135 towards the track, 6.7 above the mast base.
+                // 3.1 left of the track at x = 100, the cantilever 0.135 towards the track, 6.7 above
+                // the mast base, which is 0.3 below the track (elevation 100.25 at x = 100).
+                var origin = Origin(wb3);
                 Assert.Equal(100, origin[0], 3);
                 Assert.Equal(3.1 - 0.135, origin[1], 3);
-                Assert.Equal(99.95 + 6.7, origin[2], 3);
+                Assert.Equal(100.25 - 0.3 + 6.7, origin[2], 3);
+                // On 正线2 (right-hand track, 5 m to the right) the cantilever turns the other way.
+                Assert.Equal(-5 - 3.1 + 0.135, Origin(elements.Single(e => Sample.Property(e, "ID") == "WB-4"))[1], 3);
+                // The anchor of the first mast hangs from it; the mirrored one of mast 7 too.
+                Assert.Equal(new[] { "XM-1", "XM-2", "XM-6", "XM-7" }, elements.Select(e => Sample.Property(e, "ID")).Where(id => id.StartsWith("XM")).OrderBy(id => id));
 
-                // Running it again replaces the site's masts instead of doubling them.
+                // Saved, reopened: the tagged masts are found and replaced, not doubled.
+                Host.OpenDesignFile(sample.DesignFile);
                 sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
-                Assert.Equal(25, sample.Elements().Count);
+                Assert.Equal(32, sample.Elements().Count);
+            }
+        }
+
+        [Fact]
+        public void TunnelSectionModelsPlacesTheTunnelMasts()
+        {
+            using (var sample = new Sample())
+            {
+                sample.Keyin("EBDOCLCmd CreateOCLTunnelSectionModels");
+                var elements = sample.Elements();
+                Assert.Equal(new[] { "DZ-T301", "DZ-T303", "WB-T301", "WB-T303", "XM-T303" }, elements.Select(e => Sample.Property(e, "ID")).OrderBy(id => id));
+                var post = Origin(elements.Single(e => Sample.Property(e, "ID") == "DZ-T303"));
+                // 2.8 right of 正线1 at K10+360, the drop post 9.8 above the track.
+                Assert.Equal(new[] { 360, -2.8, 100.9 + 9.8 }, post.Select(v => System.Math.Round(v, 3)));
+            }
+        }
+
+        [Fact]
+        public void MissingCellsAndBadStationsAreReported()
+        {
+            using (var sample = new Sample())
+            {
+                DbHelper.Execute("UPDATE ocl_mast_bracket SET carpal_arm_type = @p0 WHERE column_code = '3'", @"隧外区间接触网族库文件\3、腕臂\通化(2016)-腕臂.dgnlib\WB9");
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                string report = File.ReadAllText(Path.ChangeExtension(sample.DesignFile, "txt"), System.Text.Encoding.Default);
+                Assert.Contains("3号支柱", report);
+                Assert.Contains("无腕臂model名称WB9", report);
+                Assert.DoesNotContain(sample.Elements(), e => Sample.Property(e, "ID") == "WB-3");
+
+                DbHelper.Execute("UPDATE ocl_mast_bracket SET station = 'K10-100' WHERE column_code = '5'");
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                Assert.Contains(sample.Messages, m => m.Contains("创建接触网模型失败"));
+            }
+        }
+
+        [Fact]
+        public void CommandsRefuseAnUnregisteredFileAndAMissingProject()
+        {
+            using (var sample = new Sample())
+            {
+                string other = Path.Combine(sample.Dir, "other.dgn");
+                File.Copy(sample.DesignFile, other);
+                Host.OpenDesignFile(other);
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                Assert.Contains(sample.Messages, m => m.Contains("当前文件不是【接触网】文件"));
+                Assert.Empty(Bentley.MstnPlatformNET.Session.Instance.GetActiveDgnModel().GetGraphicElements());
+
+                Host.OpenDesignFile(sample.DesignFile);
+                EBDSystem.Instance.ActiveProjectCode = "";
+                sample.Messages.Clear();
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                Assert.NotEmpty(sample.Messages);
+                Assert.Empty(sample.Elements());
             }
         }
     }

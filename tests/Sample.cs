@@ -49,7 +49,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 {
                     // Mono's message box draws its text itself and keeps it in a private field.
                     Messages.Add(string.Join(" ", box.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
+                        .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)).Concat(new[] { box.Text })));
                     box.Close();
                 }
             };

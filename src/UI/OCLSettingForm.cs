@@ -18,7 +18,7 @@ namespace milavan.BIMDesign.UI
             { nameof(EBDSystem.ActiveRailPointCode), "当前工点编码" },
         };
 
-        private readonly TableLayoutPanel table = new TableLayoutPanel { Name = "tblSettings", Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(8) };
+        private readonly TableLayoutPanel table = new TableLayoutPanel { Name = "tblSettings", Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2, Padding = new Padding(8) };
 
         public OCLSettingForm()
         {

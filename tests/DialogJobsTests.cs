@@ -1,0 +1,130 @@
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Bentley.MstnPlatformNET;
+using milavan.BIMDesign.DB;
+using milavan.BIMDesign.Model;
+using milavan.BIMDesign.UI;
+using Xunit;
+
+namespace milavan.BIMDesign.OCL.Tests
+{
+    public class DialogJobsTests
+    {
+        static T Control<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
+
+        [Fact]
+        public void SettingsAreSavedAndReadByTheNextCommand()
+        {
+            using (var sample = new Sample())
+            {
+                sample.Answer<OCLSettingForm>(f =>
+                {
+                    var project = Control<TextBox>(f, "txtActiveProjectCode");
+                    Assert.Equal("P01", project.Text);
+                    project.Text = "P02";
+                    Sample.Click(f, "btnOK");
+                });
+                sample.Keyin("EBDOCLCmd OCLSetting");
+                var settings = XElement.Load(Path.Combine(sample.Dir, "EBDSettings.xml"));
+                Assert.Equal("P02", (string)settings.Element("ActiveProjectCode"));
+                // Settings not changed keep their text (a relative path stays relative).
+                Assert.Equal("EBD.db", (string)settings.Element("DatabasePath"));
+
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                Assert.Contains(sample.Messages, m => m.Contains("当前项目【P02】不在项目数据库中"));
+                Assert.Empty(sample.Elements());
+            }
+        }
+
+        [Fact]
+        public void NewDesignFilesAreMadeFromTheSeedAndRegistered()
+        {
+            using (var sample = new Sample())
+            {
+                object registered = DbHelper.Query("SELECT COUNT(*) FROM nav_file").Rows[0][0];
+                sample.Answer<CreateOCLFileForm<OverheadContactLineModel>>(f =>
+                {
+                    Control<TextBox>(f, "txtName").Text = "区间2";
+                    Sample.Click(f, "btnCancel");
+                });
+                sample.Keyin("EBDOCLCmd CreateOCLFile");
+                Assert.False(File.Exists(Path.Combine(sample.Dir, "区间2.dgn")));
+                Assert.Equal(registered, DbHelper.Query("SELECT COUNT(*) FROM nav_file").Rows[0][0]);
+
+                sample.Answer<CreateOCLFileForm<OverheadContactLineModel>>(f =>
+                {
+                    Sample.Click(f, "btnOK");
+                    Assert.Contains(sample.Messages, m => m.Contains("请输入文件名"));
+                    Assert.True(f.Visible);
+                    Control<TextBox>(f, "txtName").Text = "区间2";
+                    Sample.Click(f, "btnOK");
+                });
+                sample.Keyin("EBDOCLCmd CreateOCLFile");
+                sample.Answer<CreateOCLFileForm<PreconfigurationModel>>(f =>
+                {
+                    Control<TextBox>(f, "txtName").Text = "预配.dgn";
+                    Sample.Click(f, "btnOK");
+                });
+                sample.Keyin("EBDOCLCmd CreateOCLPreconfigurationFile");
+
+                var rows = DbHelper.Query("SELECT file_code, civil_type, full_path FROM nav_file WHERE file_name <> 'OCL.dgn' ORDER BY file_code").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(new[] { "S01-接触网-区间2", "S01-腕臂预配-预配" }, rows.Select(r => (string)r[0]));
+                Assert.All(rows, r => Assert.Equal("OverheadLine", r[1]));
+                string created = Path.Combine(sample.Dir, "区间2.dgn");
+                Assert.Equal(created, rows[0][2]);
+                Assert.Equal(File.ReadAllText(Path.Combine(Sample.Root, "sample", "Templates", "seed.dgn")), File.ReadAllText(created));
+
+                // The new file passes the file check: the site's masts are placed in it.
+                Host.OpenDesignFile(created);
+                sample.Messages.Clear();
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                Assert.Empty(sample.Messages);
+                Assert.NotEmpty(XDocument.Load(created).Root.Elements("Model").Single(m => (string)m.Attribute("Name") == "Default").Elements("Element"));
+            }
+        }
+
+        [Fact]
+        public void QuickEnterDatasWritesTheSectionsMastsAndPlacesThem()
+        {
+            using (var sample = new Sample())
+            {
+                sample.Answer<OCLQuickPlaceForm>(f =>
+                {
+                    // Opens with the site's anchor sections; the last one of 正线2 is shortened.
+                    var grid = Control<DataGridView>(f, "grid");
+                    Assert.Equal(new[] { "MD1-1", "MD1-2", "MD2-1", "MD2-2" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells["AnchorCode"].Value));
+                    grid.Rows[3].Cells["EndStation"].Value = "K10+850.000";
+                    Sample.Click(f, "btnOK");
+                });
+                sample.Keyin("EBDOCLCmd QuickEnterDatas");
+                Assert.Empty(sample.Messages);
+                Assert.Equal("K10+850.000", DbHelper.Query("SELECT end_station FROM ocl_quick_place WHERE anchor_code = 'MD2-2'").Rows[0][0]);
+
+                var masts = DbHelper.Query("SELECT * FROM ocl_mast_bracket WHERE rail_point_code = 'S01'").Rows.Cast<DataRow>().ToDictionary(r => (string)r["column_code"]);
+                string Arm(string code) => Path.GetFileName((string)masts[code]["carpal_arm_type"]);
+                // 正线1 (left track, odd codes) and 正线2 (right track, even codes) on their own sides.
+                Assert.All(masts.Values, m => Assert.Equal((string)m["corresponding_route"] == "正线1" ? -3.1 : 3.1, (double)m["cx"]));
+                Assert.Equal("K10+052.857", masts["3"]["station"]);
+                Assert.Equal("K10+042.857", masts["4"]["station"]);
+                // On the left-hand curve 正线1 is on the inner side, 正线2 on the outer; straight track before it.
+                Assert.Equal("K10+475.714", masts["15"]["station"]);
+                Assert.Equal(new[] { "WB1", "WBQN1", "WBQW1" }, new[] { Arm("11"), Arm("15"), Arm("16") });
+
+                // The last mast of 正线1's first section stands in the tunnel, from the tunnel tables.
+                var tunnel = DbHelper.Query("SELECT * FROM ocl_tunnel_mast_bracket WHERE column_code = 'T13'").Rows[0];
+                Assert.Equal("K10+317.143", tunnel["station"]);
+                Assert.Equal(2.8, (double)tunnel["cx"]);
+                Assert.Equal(new[] { "SD1", "SWB1", "SXM1" }, new[] { "column_type", "carpal_arm_type", "anchor_type" }.Select(c => Path.GetFileName((string)tunnel[c])));
+                Assert.False(masts.ContainsKey("13"));
+
+                // Then every mast is placed.
+                var ids = sample.Elements().Select(e => Sample.Property(e, "ID")).ToList();
+                Assert.All(masts.Keys, code => Assert.Contains("ZZ-" + code, ids));
+                Assert.Contains("WB-15", ids);
+            }
+        }
+    }
+}
