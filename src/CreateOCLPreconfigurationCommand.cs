@@ -1593,13 +1593,13 @@ namespace milavan.BIMDesign.OCL
             Element copy = element.Clone();
             MSUtil.Move(copy, new DPoint3d(0, -((DisplayableElement)element).Origin.Y, 0));
             List<Element> parts = new List<Element>() { copy };
-            // Dimensions stand off their pipe, 0.12 m per step in the order given (short to long):
+            // Dimensions stand off their pipe, 0.12 m per step in the order given:
             // above the upper pipe (nType 0) and the positioning tube (2), below the lower pipe (1).
             Dictionary<int, int> steps = new Dictionary<int, int>();
             foreach (DimInfos dim in lstDim)
             {
-                int step;
-                steps[dim.nType] = step = (steps.ContainsKey(dim.nType) ? steps[dim.nType] : 0) + 1;
+                int step = steps.ContainsKey(dim.nType) ? steps[dim.nType] + 1 : 1;
+                steps[dim.nType] = step;
                 DVector3d along = dim.ptEnd - dim.ptStart;
                 along.NormalizeInPlace();
                 DVector3d side = new DVector3d(-along.Z, 0, along.X) * (dim.nType == 1 ? -0.12 * step : 0.12 * step);

@@ -20,14 +20,16 @@ namespace milavan.BIMDesign.OCL.Tests
         {
             using (var sample = new Sample())
             {
+                string shown = null;
                 sample.Answer<OCLSettingForm>(f =>
                 {
                     var project = Control<TextBox>(f, "txtActiveProjectCode");
-                    Assert.Equal("P01", project.Text);
+                    shown = project.Text;
                     project.Text = "P02";
                     Sample.Click(f, "btnOK");
                 });
                 sample.Keyin("EBDOCLCmd OCLSetting");
+                Assert.Equal("P01", shown);
                 var settings = XElement.Load(Path.Combine(sample.Dir, "EBDSettings.xml"));
                 Assert.Equal("P02", (string)settings.Element("ActiveProjectCode"));
                 // Settings not changed keep their text (a relative path stays relative).
@@ -54,15 +56,17 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.False(File.Exists(Path.Combine(sample.Dir, "区间2.dgn")));
                 Assert.Equal(registered, DbHelper.Query("SELECT COUNT(*) FROM nav_file").Rows[0][0]);
 
+                // An empty name is refused with a message and the dialog stays open.
+                bool refused = false;
                 sample.Answer<CreateOCLFileForm<OverheadContactLineModel>>(f =>
                 {
                     Sample.Click(f, "btnOK");
-                    Assert.Contains(sample.Messages, m => m.Contains("请输入文件名"));
-                    Assert.True(f.Visible);
+                    refused = f.Visible && f.DialogResult == DialogResult.None && sample.Messages.Any(m => m.Contains("请输入文件名"));
                     Control<TextBox>(f, "txtName").Text = "区间2";
                     Sample.Click(f, "btnOK");
                 });
                 sample.Keyin("EBDOCLCmd CreateOCLFile");
+                Assert.True(refused);
                 sample.Answer<CreateOCLFileForm<PreconfigurationModel>>(f =>
                 {
                     Control<TextBox>(f, "txtName").Text = "预配.dgn";
@@ -91,15 +95,17 @@ namespace milavan.BIMDesign.OCL.Tests
         {
             using (var sample = new Sample())
             {
+                // Opens with the site's anchor sections; the last one of 正线2 is shortened.
+                object[] shown = null;
                 sample.Answer<OCLQuickPlaceForm>(f =>
                 {
-                    // Opens with the site's anchor sections; the last one of 正线2 is shortened.
                     var grid = Control<DataGridView>(f, "grid");
-                    Assert.Equal(new[] { "MD1-1", "MD1-2", "MD2-1", "MD2-2" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells["AnchorCode"].Value));
+                    shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells["AnchorCode"].Value).ToArray();
                     grid.Rows[3].Cells["EndStation"].Value = "K10+850.000";
                     Sample.Click(f, "btnOK");
                 });
                 sample.Keyin("EBDOCLCmd QuickEnterDatas");
+                Assert.Equal(new[] { "MD1-1", "MD1-2", "MD2-1", "MD2-2" }, shown);
                 Assert.Empty(sample.Messages);
                 Assert.Equal("K10+850.000", DbHelper.Query("SELECT end_station FROM ocl_quick_place WHERE anchor_code = 'MD2-2'").Rows[0][0]);
 
@@ -107,8 +113,10 @@ namespace milavan.BIMDesign.OCL.Tests
                 string Arm(string code) => Path.GetFileName((string)masts[code]["carpal_arm_type"]);
                 // 正线1 (left track, odd codes) and 正线2 (right track, even codes) on their own sides.
                 Assert.All(masts.Values, m => Assert.Equal((string)m["corresponding_route"] == "正线1" ? -3.1 : 3.1, (double)m["cx"]));
-                Assert.Equal("K10+052.857", masts["3"]["station"]);
-                Assert.Equal("K10+042.857", masts["4"]["station"]);
+                // One span (370 m / 7) from mast to mast; a ".2" row's cantilever shares the mast before it.
+                Assert.Equal(new[] { "K10+000.000", "K10+052.857", "K10+105.714", "K10+158.571", "K10+211.429", "K10+264.286" },
+                    new[] { "1", "3", "5", "7", "9", "11" }.Select(c => masts[c]["station"]));
+                Assert.Equal(masts["27"]["station"], masts["29"]["station"]);
                 // On the left-hand curve 正线1 is on the inner side, 正线2 on the outer; straight track before it.
                 Assert.Equal("K10+475.714", masts["15"]["station"]);
                 Assert.Equal(new[] { "WB1", "WBQN1", "WBQW1" }, new[] { Arm("11"), Arm("15"), Arm("16") });

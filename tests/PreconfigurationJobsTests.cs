@@ -55,7 +55,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 // One drawing per pole: the assembly, its dimensions (X6 only on the braced 反 poles) and its values.
                 Assert.Equal(new[] { "Default", "1", "3", "5", "7" }, models.Select(m => (string)m.Attribute("Name")));
                 var drawing = models.Single(m => (string)m.Attribute("Name") == "3");
-                Assert.Equal("Drawing", (string)drawing.Attribute("Type"));
+                Assert.Equal(new[] { "Drawing", "3" }, new[] { (string)drawing.Attribute("Type"), (string)drawing.Element("Element").Attribute("Name") });
                 var texts = drawing.Elements("Element").Select(e => (string)e.Attribute("Text")).Where(t => t != null).ToList();
                 Assert.Contains("支柱号: 3", texts);
                 Assert.Contains("1750", texts);
