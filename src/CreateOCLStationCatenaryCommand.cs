@@ -96,14 +96,14 @@ namespace milavan.BIMDesign.OCL
         }
 
         /// <summary>
-        /// Builds the wires of every anchor section of the active site as station wires, then its
-        /// additional lines of kind one (PublicFunMethods.CreateCatenary).
+        /// Builds the wires of every anchor section of the active site as station wires, then each
+        /// route's additional lines from the cells in the model (PublicFunMethods.CreateCatenary).
         /// </summary>
         private void PersistForState()
         {
             try
             {
-                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code, false), true);
+                PublicFunMethods.CreateCatenary(ActiveObjectSpace, Model, code => GetRoute(code, false), true, GetCells());
                 KSJKeyIn.KeyIn("EBDCmd FitAllView");
             }
             catch (Exception ex)

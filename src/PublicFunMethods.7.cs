@@ -25,12 +25,12 @@ namespace milavan.BIMDesign.OCL
         /// Rebuilds every anchor section of the active site, route by route (the flow of
         /// ModifyOCLModelCommand, for all sections): the columns' placed cells give their points
         /// (GetMBInfos), CreateCable builds the wires, then the additional lines of kinds one and
-        /// two; a station builds only kind one, as CreateAdditionalLine does there. routeName turns
+        /// two; a station builds its lines with CreateAdditionalLine from columnCells. routeName turns
         /// a route code into the alignment's name. Elements tagged with a section code (the old
         /// wires and additional lines) are deleted at the end. The problem list goes to the .txt
         /// beside the drawing.
         /// </summary>
-        public static void CreateCatenary(IObjectSpace objectSpace, GeometricModel geometricModel, Func<string, string> routeName, bool bStation)
+        public static void CreateCatenary(IObjectSpace objectSpace, GeometricModel geometricModel, Func<string, string> routeName, bool bStation, List<CellHeaderElement> columnCells = null)
         {
             string site = ProjectManager.Instance.ActiveRailPointCode;
             List<OCLCatenaryModel> catenaryModels = new OCLCatenaryModel().GetOCLCatenaryModel(site);
@@ -82,6 +82,11 @@ namespace milavan.BIMDesign.OCL
                         CreateCable(objectSpace, geometricModel, infos, line, section, bStation);
                     }
                     KSJProgressBar.EndProgressBar();
+                }
+                if (bStation)
+                {
+                    CreateAdditionalLine(objectSpace, geometricModel, routeCode, line, columnCells, true);
+                    continue;
                 }
                 List<OCLAdditionalLineModelOne> routeOnes = ones.FindAll(x => x.RouteCode == routeCode);
                 foreach (string section in routeOnes.Select(x => x.AnchorSectionCode).Distinct().ToList())

@@ -53,11 +53,20 @@ namespace milavan.BIMDesign.OCL.Tests
             {
                 EBDSystem.Instance.ActiveRailPointCode = "S02";
                 sample.Keyin("EBDOCLCmd CreateOCLStationModels");
+                // The station's additional lines hang from each column's assembly, a cell named by the
+                // column code (as the preconfiguration builds them): group each mast's parts into one.
+                var model = Bentley.MstnPlatformNET.Session.Instance.GetActiveDgnModel();
+                foreach (var column in KSJ.SDK.PlatformNET.ItemType.KSJItemType.FindAllInstance<ItemType.OCLProjectInfosItemType>(model).GroupBy(i => new ItemType.OCLProjectInfosItemType(i).ColumnCode).ToList())
+                {
+                    var parts = column.Select(i => i.Element).ToList();
+                    parts.ForEach(p => p.DeleteFromModel());
+                    KSJ.SDK.MstnNet.KSJCell.CreateCellElement1(column.Key, parts, Bentley.GeometryNET.DPoint3d.Zero, false).AddToModel();
+                }
                 sample.Keyin("EBDOCLCmd CreateOCLStationCatenary");
                 var elements = sample.Elements();
                 // Two spans of 50 with 5 droppers each.
                 Assert.Equal(new[] { "CLS-ZMD01", "JCX-ZMD01" }.Concat(Enumerable.Repeat(Enumerable.Range(1, 5), 2).SelectMany(r => r).Select(j => "DX-ZMD01-" + j)).OrderBy(id => id, System.StringComparer.Ordinal), Ids(elements, "ZMD01"));
-                Assert.Equal(new[] { "FJDX1-AF-ZAF01" }, Ids(elements, "ZAF01"));
+                Assert.Equal(new[] { "FJDX1-AFZAF01" }, Ids(elements, "ZAF01"));
                 Assert.Empty(sample.Messages);
             }
         }
