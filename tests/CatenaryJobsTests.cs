@@ -91,6 +91,10 @@ namespace milavan.BIMDesign.OCL.Tests
                 var drops = Element(elements, "ZXMJ-MD01-4").Elements("Element").Where(e => (string)e.Attribute("Name") == "中心锚结下锚");
                 Assert.Equal(new[] { 50.0, 150.0 }, drops.Select(e => System.Math.Round(double.Parse(((string)e.Attribute("Origin")).Split(' ')[0], CultureInfo.InvariantCulture), 3)));
 
+                // The wires' temporary alignments and corridors are gone; the routes stay.
+                var alignments = XDocument.Load(sample.DesignFile).Root.Element("Civil").Elements("Alignment").Select(a => (string)a.Attribute("Name"));
+                Assert.Equal(new[] { "正线1", "正线2" }, alignments);
+
                 sample.Keyin("EBDOCLCmd CreateOCLSectionCatenary");
                 var again = sample.Elements();
                 Assert.Equal(elements.Count, again.Count);

@@ -1,8 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Bentley.GeometryNET;
 using Bentley.MstnPlatformNET;
+using KSJ.SDK.PlatformNET.ItemType;
+using milavan.BIMDesign.ItemType;
+using milavan.BIMDesign.Model;
 using milavan.BIMDesign.Core;
 using milavan.BIMDesign.DB;
 using Xunit;
@@ -54,6 +60,29 @@ namespace milavan.BIMDesign.OCL.Tests
                 Host.OpenDesignFile(sample.DesignFile);
                 sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
                 Assert.Equal(32, sample.Elements().Count);
+            }
+        }
+
+        [Fact]
+        public void AnchorPointsFollowTheirTurnsAndMirrors()
+        {
+            using (var sample = new Sample())
+            {
+                sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
+                var model = Session.Instance.GetActiveDgnModel();
+                var tags = KSJItemType.FindAllInstance<OCLProjectInfosItemType>(model).Select(i => new OCLProjectInfosItemType(i)).ToList();
+                var catenary = new OCLCatenaryModel().GetOCLCatenaryModel("S01");
+                var texts = new List<string>();
+                Func<string, DPoint3d> anchor = code => PublicFunMethods.GetMBInfos(tags.Where(t => t.ColumnCode == code).Select(t => t.ItemTypeElement).ToList(),
+                    catenary.Single(c => c.ColumnCode == code), ref texts).ptAnchorContact1;
+                // Anchor cell point P0 (0.2, 0.8, 0): turned down about X, raised 6.0, then set on the mast.
+                // Mast 1 (left, 起锚) is turned, then mirrored along the track: P0 stays 0.2 towards the track.
+                var p1 = anchor("1");
+                Assert.Equal(new[] { 50, 2.9, 99.825 + 5.2 }, new[] { p1.X, p1.Y, p1.Z }.Select(v => Math.Round(v, 3)));
+                // Mast 6 (right, not 起锚) is mirrored across first: P0 lies 0.2 away from the track.
+                var p6 = anchor("6");
+                Assert.Equal(new[] { 150, -8.3, 100.075 + 5.2 }, new[] { p6.X, p6.Y, p6.Z }.Select(v => Math.Round(v, 3)));
+                Assert.Empty(texts);
             }
         }
 
