@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -22,12 +21,6 @@ namespace milavan.BIMDesign.OCL.Tests
         static XElement Element(IEnumerable<XElement> elements, string id)
         {
             return elements.Single(e => Sample.Property(e, "ID") == id);
-        }
-
-        /// <summary>The vertices of the element's line (the wire), "x y z" each.</summary>
-        static double[][] Points(XElement element)
-        {
-            return ((string)element.Attribute("Points")).Split(';').Select(p => p.Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToArray();
         }
 
         [Fact]
@@ -89,7 +82,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(new[] { "FJDX1-HL-HL01" }, Ids(elements, "HL01"));
                 // The centre anchorage hangs from the neighbouring masts 1 and 5 (x = 50 and 150).
                 var drops = Element(elements, "ZXMJ-MD01-4").Elements("Element").Where(e => (string)e.Attribute("Name") == "中心锚结下锚");
-                Assert.Equal(new[] { 50.0, 150.0 }, drops.Select(e => System.Math.Round(double.Parse(((string)e.Attribute("Origin")).Split(' ')[0], CultureInfo.InvariantCulture), 3)));
+                Assert.Equal(new[] { 50.0, 150.0 }, drops.Select(e => System.Math.Round(Sample.Origin(e)[0], 3)));
 
                 // The wires' temporary alignments and corridors are gone; the routes stay.
                 var alignments = XDocument.Load(sample.DesignFile).Root.Element("Civil").Elements("Alignment").Select(a => (string)a.Attribute("Name"));
@@ -113,7 +106,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 sample.Keyin("EBDOCLCmd CreateOCLSectionCatenary");
                 Assert.Equal("腕臂图号WB2无定位点", File.ReadAllText(Path.ChangeExtension(sample.DesignFile, "txt"), Encoding.Default).Trim());
                 // The section's wire runs past the column, from mast 2 to mast 6.
-                var wire = Points(Element(sample.Elements(), "JCX-MD03"));
+                var wire = Sample.Points(Element(sample.Elements(), "JCX-MD03"));
                 Assert.Equal(new[] { 50.0, 150.0 }, new[] { wire.First()[0], wire.Last()[0] }.Select(x => System.Math.Round(x, 3)));
                 Assert.DoesNotContain(wire, p => System.Math.Abs(p[0] - 100) < 0.01);
             }
@@ -141,9 +134,8 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Empty(sample.Messages);
 
                 // Mast 4 stands 0.4 farther right of 正线2, and its sections' wires follow it.
-                System.Func<IEnumerable<XElement>, string, double> yAt100 = (els, id) => Points(Element(els, id)).Single(p => System.Math.Abs(p[0] - 100) < 0.01)[1];
-                Assert.Equal(double.Parse(((string)Element(before, "WB-4").Attribute("Origin")).Split(' ')[1], CultureInfo.InvariantCulture) - 0.4,
-                    double.Parse(((string)Element(after, "WB-4").Attribute("Origin")).Split(' ')[1], CultureInfo.InvariantCulture), 3);
+                System.Func<IEnumerable<XElement>, string, double> yAt100 = (els, id) => Sample.Points(Element(els, id)).Single(p => System.Math.Abs(p[0] - 100) < 0.01)[1];
+                Assert.Equal(Sample.Origin(Element(before, "WB-4"))[1] - 0.4, Sample.Origin(Element(after, "WB-4"))[1], 3);
                 Assert.Equal(yAt100(before, "JCX-MD03") - 0.4, yAt100(after, "JCX-MD03"), 3);
                 Assert.Equal(yAt100(before, "FJDX1-HL-HL01") - 0.4, yAt100(after, "FJDX1-HL-HL01"), 3);
                 Assert.Equal(Ids(before, "MD03"), Ids(after, "MD03"));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -17,11 +16,6 @@ namespace milavan.BIMDesign.OCL.Tests
 {
     public class KeyinCommandsTests
     {
-        static double[] Origin(XElement element)
-        {
-            return ((string)element.Attribute("Origin")).Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-        }
-
         [Fact]
         public void TestKeyinReachesItsMethodThroughTheTable()
         {
@@ -47,12 +41,12 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal("K10+100.000", Sample.Property(wb3, "Station"));
                 // 3.1 left of the track at x = 100, the cantilever 0.135 towards the track, 6.7 above
                 // the mast base, which is 0.3 below the track (elevation 100.25 at x = 100).
-                var origin = Origin(wb3);
+                var origin = Sample.Origin(wb3);
                 Assert.Equal(100, origin[0], 3);
                 Assert.Equal(3.1 - 0.135, origin[1], 3);
                 Assert.Equal(100.25 - 0.3 + 6.7, origin[2], 3);
                 // On 正线2 (right-hand track, 5 m to the right) the cantilever turns the other way.
-                Assert.Equal(-5 - 3.1 + 0.135, Origin(elements.Single(e => Sample.Property(e, "ID") == "WB-4"))[1], 3);
+                Assert.Equal(-5 - 3.1 + 0.135, Sample.Origin(elements.Single(e => Sample.Property(e, "ID") == "WB-4"))[1], 3);
                 // The anchor of the first mast hangs from it; the mirrored one of mast 7 too.
                 Assert.Equal(new[] { "XM-1", "XM-2", "XM-6", "XM-7" }, elements.Select(e => Sample.Property(e, "ID")).Where(id => id.StartsWith("XM")).OrderBy(id => id));
 
@@ -94,7 +88,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 sample.Keyin("EBDOCLCmd CreateOCLTunnelSectionModels");
                 var elements = sample.Elements();
                 Assert.Equal(new[] { "DZ-T301", "DZ-T303", "WB-T301", "WB-T303", "XM-T303" }, elements.Select(e => Sample.Property(e, "ID")).OrderBy(id => id));
-                var post = Origin(elements.Single(e => Sample.Property(e, "ID") == "DZ-T303"));
+                var post = Sample.Origin(elements.Single(e => Sample.Property(e, "ID") == "DZ-T303"));
                 // 2.8 right of 正线1 at K10+360, the drop post 9.8 above the track.
                 Assert.Equal(new[] { 360, -2.8, 100.9 + 9.8 }, post.Select(v => System.Math.Round(v, 3)));
             }

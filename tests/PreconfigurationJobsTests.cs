@@ -47,7 +47,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 // The wires pass the masts (50 m apart) at the scene's heights, 6.0 and 7.4 m, staggered 300 mm
                 // either side of 3.1 m.
                 var atMasts = models[0].Elements("Element").Where(e => (string)e.Attribute("Type") == "MeshHeader")
-                    .SelectMany(e => ((string)e.Attribute("Points")).Split(';')).Select(p => p.Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray())
+                    .SelectMany(Sample.Points)
                     .Where(p => System.Math.Abs(p[0] % 50) < 1e-6).Select(p => string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0.00} {2:0.00}", p[0], p[1], p[2]));
                 Assert.Equal(new[] { "0 -3.40 6.00", "0 -3.40 7.40", "100 -3.40 6.00", "100 -3.40 7.40", "150 -2.80 6.00", "150 -2.80 7.40", "50 -2.80 6.00", "50 -2.80 7.40" },
                     atMasts.OrderBy(t => t, System.StringComparer.Ordinal));

@@ -81,6 +81,14 @@ namespace milavan.BIMDesign.OCL.Tests
             return XDocument.Load(DesignFile).Root.Elements("Model").Single(m => (string)m.Attribute("Name") == model).Elements("Element").ToList();
         }
 
+        /// <summary>The element's origin, x y z.</summary>
+        public static double[] Origin(XElement element) => Coordinates((string)element.Attribute("Origin"));
+
+        /// <summary>The element's vertices, x y z each.</summary>
+        public static double[][] Points(XElement element) => ((string)element.Attribute("Points")).Split(';').Select(Coordinates).ToArray();
+
+        static double[] Coordinates(string xyz) => xyz.Split(' ').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+
         public static string Property(XElement element, string name)
         {
             return element.Elements("Instance").Elements("Property").Where(p => (string)p.Attribute("Name") == name).Select(p => (string)p.Attribute("Value")).FirstOrDefault();

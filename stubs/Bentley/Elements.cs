@@ -30,11 +30,8 @@ namespace Bentley.DgnPlatformNET.Elements
 {
     public class Element
     {
-        static long s_nextId = 1;
+        protected Element(MSElementType type) { ElementType = type; }
 
-        protected Element(MSElementType type) { ElementType = type; ElementId = s_nextId++; }
-
-        public long ElementId { get; internal set; }
         public MSElementType ElementType { get; private set; }
         /// <summary>The model that holds the element, or null before AddToModel.</summary>
         public DgnModel DgnModel { get; internal set; }
@@ -72,17 +69,10 @@ namespace Bentley.DgnPlatformNET.Elements
             foreach (var c in Children) c.Transform(map);
         }
 
-        /// <summary>All vertices of this element and its children.</summary>
-        public IEnumerable<DPoint3d> AllPoints()
-        {
-            return Points.Concat(Children.SelectMany(c => c.AllPoints()));
-        }
-
         /// <summary>A deep copy that is in no model.</summary>
         public virtual Element Clone()
         {
             var e = (Element)MemberwiseClone();
-            e.ElementId = s_nextId++;
             e.DgnModel = null;
             e.Points = new List<DPoint3d>(Points);
             e.Children = Children.Select(c => c.Clone()).ToList();
@@ -101,7 +91,7 @@ namespace Bentley.DgnPlatformNET.Elements
         /// <summary>The origin in UORs, as the host gives snap points.</summary>
         public void GetSnapOrigin(out DPoint3d origin)
         {
-            origin = Origin * UnitUtilConst.UORsPerMeter;
+            origin = Origin * Units.UORsPerMeter;
         }
 
         public override void Transform(Func<DPoint3d, DPoint3d> map)
@@ -111,7 +101,8 @@ namespace Bentley.DgnPlatformNET.Elements
         }
     }
 
-    internal static class UnitUtilConst
+    /// <summary>The design files' working units: UORs (units of resolution) per metre.</summary>
+    public static class Units
     {
         public const double UORsPerMeter = 10000;
     }

@@ -107,7 +107,6 @@ namespace Bentley.GeometryNET
     public struct Angle
     {
         public double Radians { get; private set; }
-        public double Degrees { get { return Radians * 180 / Math.PI; } }
 
         public static Angle FromRadians(double radians) { return new Angle { Radians = radians }; }
         public static Angle PI { get { return FromRadians(Math.PI); } }

@@ -102,6 +102,6 @@ namespace KSJ.SDK.MstnNet
     public static class UnitUtil
     {
         /// <summary>Host units (UORs) per metre.</summary>
-        public static double UORsPerMeter { get { return 10000; } }
+        public static double UORsPerMeter { get { return Units.UORsPerMeter; } }
     }
 }
