@@ -1947,7 +1947,7 @@ namespace milavan.BIMDesign.OCL
                 // These run even when the dialog is cancelled, because they sit outside the OK
                 // branch.
                 KSJKeyIn.SynchronizedKeyIn("EBDOCLCmd CreateOCLSectionModels");
-                KSJKeyIn.SynchronizedKeyIn("EBDOCLCmd CreateOCLSectionModels");
+                KSJKeyIn.SynchronizedKeyIn("EBDOCLCmd CreateOCLTunnelSectionModels");
             }
             catch (Exception ex)
             {

@@ -128,10 +128,11 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(new[] { "SD1", "SWB1", "SXM1" }, new[] { "column_type", "carpal_arm_type", "anchor_type" }.Select(c => Path.GetFileName((string)tunnel[c])));
                 Assert.False(masts.ContainsKey("13"));
 
-                // Then every mast is placed.
+                // Then every mast is placed, the tunnel's too.
                 var ids = sample.Elements().Select(e => Sample.Property(e, "ID")).ToList();
                 Assert.All(masts.Keys, code => Assert.Contains("ZZ-" + code, ids));
                 Assert.Contains("WB-15", ids);
+                Assert.Contains("DZ-T13", ids);
             }
         }
     }
