@@ -395,6 +395,7 @@ namespace milavan.BIMDesign.OCL
                                         // as a failure and left out of the cable.
                                         if (info.ColumnCode == model.ColumnCode)
                                         {
+                                            PublicFunMethods.SetDistance(info, line);
                                             infos.Add(info);
                                         }
                                         KSJProgressBar.UpdateProgressBar(pbcount, model.ColumnCode);

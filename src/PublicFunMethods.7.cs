@@ -66,13 +66,7 @@ namespace milavan.BIMDesign.OCL
                         MastAndBracketInfo info = GetMBInfos(columnElements, dmodels[i], ref errorColumnCodes, bStation);
                         if (info.ColumnCode == dmodels[i].ColumnCode)
                         {
-                            // GetMBInfos leaves Distance 0; CreateCable puts a centre anchorage's
-                            // drops at its neighbours' distances along the route.
-                            string station = new MastAndBracketModel(site, info.ColumnCode).Station ?? new TunnelMastAndBracketModel(site, info.ColumnCode).Station;
-                            if (station != null)
-                            {
-                                info.Distance = StationEquationTools.GetDistanceFromStationString(line, station);
-                            }
+                            SetDistance(info, line);
                             infos.Add(info);
                         }
                         KSJProgressBar.UpdateProgressBar(i + 1, dmodels[i].ColumnCode);
@@ -108,6 +102,20 @@ namespace milavan.BIMDesign.OCL
                 string strPath = Path.ChangeExtension(GeneralUtil.ComApp.ActiveDesignFile.FullName, "txt");
                 File.WriteAllLines(strPath, errorColumnCodes, Encoding.Default);
                 Process.Start(strPath);
+            }
+        }
+
+        /// <summary>
+        /// 支柱沿线路的距离：GetMBInfos leaves Distance 0; CreateCable puts a centre anchorage's
+        /// drops at its neighbours' distances along the route, so it is taken from the mast's station.
+        /// </summary>
+        public static void SetDistance(MastAndBracketInfo info, LinearEntity2dInPlan line)
+        {
+            string site = ProjectManager.Instance.ActiveRailPointCode;
+            string station = new MastAndBracketModel(site, info.ColumnCode).Station ?? new TunnelMastAndBracketModel(site, info.ColumnCode).Station;
+            if (station != null)
+            {
+                info.Distance = StationEquationTools.GetDistanceFromStationString(line, station);
             }
         }
     }

@@ -23,6 +23,12 @@ namespace milavan.BIMDesign.OCL.Tests
             return elements.Single(e => Sample.Property(e, "ID") == id);
         }
 
+        /// <summary>Where along x the drops of section MD01's centre anchorage stand.</summary>
+        static IEnumerable<double> CentreAnchorDrops(IEnumerable<XElement> elements)
+        {
+            return Element(elements, "ZXMJ-MD01-4").Elements("Element").Where(e => (string)e.Attribute("Name") == "中心锚结下锚").Select(e => System.Math.Round(Sample.Origin(e)[0], 3));
+        }
+
         [Fact]
         public void StationModelsPlacesTheStationMasts()
         {
@@ -81,8 +87,7 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(new[] { "FJDX1-AF-AF01" }, Ids(elements, "AF01"));
                 Assert.Equal(new[] { "FJDX1-HL-HL01" }, Ids(elements, "HL01"));
                 // The centre anchorage hangs from the neighbouring masts 1 and 5 (x = 50 and 150).
-                var drops = Element(elements, "ZXMJ-MD01-4").Elements("Element").Where(e => (string)e.Attribute("Name") == "中心锚结下锚");
-                Assert.Equal(new[] { 50.0, 150.0 }, drops.Select(e => System.Math.Round(Sample.Origin(e)[0], 3)));
+                Assert.Equal(new[] { 50.0, 150.0 }, CentreAnchorDrops(elements));
 
                 // The wires' temporary alignments and corridors are gone; the routes stay.
                 var alignments = XDocument.Load(sample.DesignFile).Root.Element("Civil").Elements("Alignment").Select(a => (string)a.Attribute("Name"));
@@ -120,16 +125,20 @@ namespace milavan.BIMDesign.OCL.Tests
                 sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
                 sample.Keyin("EBDOCLCmd CreateOCLSectionCatenary");
                 var before = sample.Elements();
-                sample.Answer<ModifyOCLModelForm>(f =>
+                void Modify(string column, string field, string value)
                 {
-                    var grid = (DataGridView)f.Controls.Find("grid", true).Single();
-                    var row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["column_code"].Value == "4");
-                    grid.CurrentCell = row.Cells["cx"];
-                    grid.BeginEdit(true);
-                    grid.EditingControl.Text = "3.5";
-                    Sample.Click(f, "btnOK");
-                });
-                sample.Keyin("EBDOCLCmd ModifyOCLModel");
+                    sample.Answer<ModifyOCLModelForm>(f =>
+                    {
+                        var grid = (DataGridView)f.Controls.Find("grid", true).Single();
+                        var row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["column_code"].Value == column);
+                        grid.CurrentCell = row.Cells[field];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = value;
+                        Sample.Click(f, "btnOK");
+                    });
+                    sample.Keyin("EBDOCLCmd ModifyOCLModel");
+                }
+                Modify("4", "cx", "3.5");
                 var after = sample.Elements();
                 Assert.Empty(sample.Messages);
 
@@ -144,6 +153,11 @@ namespace milavan.BIMDesign.OCL.Tests
                     Assert.Equal(before.Where(e => Sample.Property(e, "ColumnCode") == code).Select(e => e.ToString()), after.Where(e => Sample.Property(e, "ColumnCode") == code).Select(e => e.ToString()));
                 Assert.Equal(3.5, (double)DbHelper.Query("SELECT cx FROM ocl_mast_bracket WHERE column_code = '4'").Rows[0][0]);
                 Assert.Equal(0L, System.Convert.ToInt64(DbHelper.Query("SELECT is_modified FROM ocl_mast_bracket WHERE column_code = '4'").Rows[0][0]));
+
+                // Mast 3 moved along 正线1: MD01's centre anchorage is rebuilt at it, still hung from masts 1 and 5.
+                Modify("3", "station", "K10+110.000");
+                Assert.Equal(110.0, System.Math.Round(Sample.Origin(Element(sample.Elements(), "WB-3"))[0], 3));
+                Assert.Equal(new[] { 50.0, 150.0 }, CentreAnchorDrops(sample.Elements()));
             }
         }
     }
