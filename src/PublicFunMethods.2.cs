@@ -342,9 +342,10 @@ namespace milavan.BIMDesign.OCL
             {
                 return;
             }
-            // The signed X span is compared with the signed Y span between the first and last
-            // collected point. All four lists are sorted along the axis with the larger span, so
-            // the alignments run in one direction. A reversed run gives negative spans.
+            // The X span is compared with the Y span between the first and last collected point,
+            // both unsigned, so a run toward decreasing X or Y picks its axis too. All the lists
+            // (and the sling and carrier points below) are sorted along the axis with the larger
+            // span, so the alignments run in one direction.
             DPoint3d ptStart = points.Last();
             //点中的第一个点和最后一个点作差
             double xStart = ptStart.X;
@@ -354,7 +355,8 @@ namespace milavan.BIMDesign.OCL
             double xEnd = _pt2.Y;
             DPoint3d _pt3 = points.First();
             //x/y方向上差值最大的沿着该方向排序
-            if (yStart > xEnd - _pt3.Y)
+            bool bAlongX = Math.Abs(yStart) > Math.Abs(xEnd - _pt3.Y);
+            if (bAlongX)
             {
                 points.Sort((a, b) => a.X.CompareTo(b.X));
                 ptsCarrier.Sort((a, b) => a.X.CompareTo(b.X));
@@ -420,6 +422,8 @@ namespace milavan.BIMDesign.OCL
             // The progress range is ptsContacts.Count, while the loop updates up to Count - 1.
             KSJProgressBar.StartProgressBar($"正在创建锚段{text}吊弦……", 0, ptsContacts.Count);
             KSJCell.AttachLibrary(strCellLibPath);
+            // The support that gave a collected contact point (an anchor's or a cantilever's).
+            Func<DPoint3d, MastAndBracketInfo> infoOf = pt => infos.Find(f => new[] { f.ptAnchorContact1, f.ptContact1, f.ptContact2, f.ptContact3 }.Contains(pt));
             // Spans shorter than 10 get no droppers, because the first and last dropper each sit 5
             // in from a support and would otherwise cross.
             for (int i = 0; i < ptsContacts.Count - 1; i++)
@@ -432,10 +436,11 @@ namespace milavan.BIMDesign.OCL
                     continue;
                 }
 
-                // Dropper count and suspension type are read from infos by span index, which
-                // assumes one info per collected contact point.
-                int handerNum = infos[i].HangerNum;
-                string prevType = infos[i].CatenaryType;
+                // Dropper count and suspension type are read from the support whose contact point
+                // starts the span (the sorted points need not follow infos, which may also hold
+                // skipped supports).
+                int handerNum = infoOf(prev).HangerNum;
+                string prevType = infoOf(prev).CatenaryType;
                 // The first and last spans are forced to "简单", so elastic slings are only built on
                 // interior spans.
                 if (i == 0)
@@ -443,7 +448,7 @@ namespace milavan.BIMDesign.OCL
                     prevType = "简单";
                 }
 
-                string nextType = infos[i + 1].CatenaryType;
+                string nextType = infoOf(next).CatenaryType;
                 if (i == ptsContacts.Count - 2)
                 {
                     nextType = "简单";
@@ -576,10 +581,10 @@ namespace milavan.BIMDesign.OCL
 
             KSJProgressBar.EndProgressBar();
 
-            // Sling points are sorted by X before grouping, so each group of four consecutive
-            // points forms one sling. This assumes the track runs mostly along X and that every
-            // elastic support added exactly two pairs.
-            ptsContact.Sort((a, b) => a.X.CompareTo(b.X));
+            // Sling points are sorted along the chosen axis before grouping, so each group of four
+            // consecutive points forms one sling. This assumes that every elastic support added
+            // exactly two pairs.
+            ptsContact.Sort((a, b) => bAlongX ? a.X.CompareTo(b.X) : a.Y.CompareTo(b.Y));
             if (ptsContact.Count >= 4)
             {
                 // Each sling is a polyline through four points, with a clamp cell at the first and
@@ -636,7 +641,7 @@ namespace milavan.BIMDesign.OCL
             }
 
             //承力索
-            ptsCarrier.Sort((a, b) => a.X.CompareTo(b.X));
+            ptsCarrier.Sort((a, b) => bAlongX ? a.X.CompareTo(b.X) : a.Y.CompareTo(b.Y));
             LinearEntity2dInPlan alignmentCarrier = AlignmentUtil.CreateAlignmentByPointsAndElements(objectSpace,
                 geometricModel, ptsCarrier, "ocl", "Alignment\\Geom_Baseline");
             objectSpace.StartTransientMode();

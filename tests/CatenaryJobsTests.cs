@@ -75,6 +75,8 @@ namespace milavan.BIMDesign.OCL.Tests
         {
             using (var sample = new Sample())
             {
+                // MD03's rows are entered from its far end: masts 6, 4, 2.
+                DbHelper.Execute("UPDATE ocl_catenary SET rowid = -rowid WHERE anchor_section_code = 'MD03'");
                 sample.Keyin("EBDOCLCmd CreateOCLSectionModels");
                 sample.Keyin("EBDOCLCmd CreateOCLSectionCatenary");
                 var elements = sample.Elements();
@@ -84,6 +86,8 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(15, md01.Count(id => id.StartsWith("DX-MD01-")));
                 // The droppers of a span are as many as the row of its first mast says: 6 from mast 2, 4 from mast 4.
                 Assert.Equal(new[] { 1, 1, 2, 2, 3, 3, 4, 4, 5, 6 }, Ids(elements, "MD03").Where(id => id.StartsWith("DX")).Select(id => int.Parse(id.Substring("DX-MD03-".Length))).OrderBy(j => j));
+                var md03 = Sample.Points(Element(elements, "JCX-MD03")).Select(p => p[0]).ToList();
+                Assert.Equal(md03.OrderBy(x => x), md03);
                 Assert.Equal(new[] { "FJDX1-AF-AF01" }, Ids(elements, "AF01"));
                 Assert.Equal(new[] { "FJDX1-HL-HL01" }, Ids(elements, "HL01"));
                 // The centre anchorage hangs from the neighbouring masts 1 and 5 (x = 50 and 150).
