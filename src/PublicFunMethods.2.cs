@@ -778,7 +778,7 @@ namespace milavan.BIMDesign.OCL
                                 DPoint3d prev11 = dPoint + DPoint3d.FromXYZ(0, 0, -10);
                                 DPoint3d end11 = dPoint + DPoint3d.FromXYZ(0, 0, 10);
                                 bFlag = Intersection_Point(prev11, end11, ptsCarrier[m],
-                                    ptsCarrier[m + 1], ref InsectPoint, false, 0.1);
+                                    ptsCarrier[m + 1], ref InsectPoint, true, 0.1);
                                 if (bFlag == true)
                                 {
                                     break;
@@ -821,7 +821,7 @@ namespace milavan.BIMDesign.OCL
                                 DPoint3d prev11 = dPoint1 + DPoint3d.FromXYZ(0, 0, -10);
                                 DPoint3d end11 = dPoint1 + DPoint3d.FromXYZ(0, 0, 10);
                                 bFlag = Intersection_Point(prev11, end11, ptsCarrier[m],
-                                    ptsCarrier[m + 1], ref InsectPoint, false, 0.1);
+                                    ptsCarrier[m + 1], ref InsectPoint, true, 0.1);
                                 if (bFlag == true)
                                 {
                                     break;
@@ -894,7 +894,7 @@ namespace milavan.BIMDesign.OCL
                                     DPoint3d prev11 = dPoint + DPoint3d.FromXYZ(0, 0, -10);
                                     DPoint3d end11 = dPoint + DPoint3d.FromXYZ(0, 0, 10);
                                     bFlag = Intersection_Point(prev11, end11, ptsCarrier[m],
-                                        ptsCarrier[m + 1], ref InsectPoint, false, 0.1);
+                                        ptsCarrier[m + 1], ref InsectPoint, true, 0.1);
                                     if (bFlag == true)
                                     {
                                         break;
@@ -979,7 +979,7 @@ namespace milavan.BIMDesign.OCL
                                     DPoint3d prev11 = dPoint + DPoint3d.FromXYZ(0, 0, -10);
                                     DPoint3d end11 = dPoint + DPoint3d.FromXYZ(0, 0, 10);
                                     bFlag = Intersection_Point(prev11, end11, ptsCarrier[m],
-                                        ptsCarrier[m + 1], ref InsectPoint, false, 0.1);
+                                        ptsCarrier[m + 1], ref InsectPoint, true, 0.1);
                                     if (bFlag == true)
                                     {
                                         break;

@@ -103,10 +103,8 @@ namespace milavan.BIMDesign.OCL
                 double distC = pt3.Distance(ptSec);
                 double distD = ptSec.Distance(pt4);
                 // A point lies between two endpoints when the two partial distances add up to the
-                // full length, within 0.001.
-                if (MathUtility.DoubleEqual(distAB - distA - distB, 0, 0.001) && MathUtility.DoubleEqual(distCD - distC - distD, 0, 0.001)
-                    && !isVFocus
-                    )
+                // full length, within 0.001. Only isVFocus asks for that.
+                if (!isVFocus || (MathUtility.DoubleEqual(distAB - distA - distB, 0, 0.001) && MathUtility.DoubleEqual(distCD - distC - distD, 0, 0.001)))
                 {
                     return true;
                 }

@@ -21,23 +21,20 @@ namespace milavan.BIMDesign.OCL.Tests
         public void SegmentsCrossOnlyWithinBothSegments()
         {
             DPoint3d sec = new DPoint3d();
-            Assert.True(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(1, -1, 0), new DPoint3d(1, 1, 0), ref sec));
+            Assert.True(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(1, -1, 0), new DPoint3d(1, 1, 0), ref sec, true));
             Assert.Equal(1, sec.X, 9);
             Assert.Equal(0, sec.Y, 9);
 
-            // The lines meet at (3,0,0), beyond the end of the first segment.
+            // The lines meet at (3,0,0), beyond the end of the first segment: only isVFocus refuses it.
             DPoint3d miss = new DPoint3d(9, 9, 9);
-            Assert.False(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(3, -1, 0), new DPoint3d(3, 1, 0), ref miss));
+            Assert.False(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(3, -1, 0), new DPoint3d(3, 1, 0), ref miss, true));
+            Assert.True(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(3, -1, 0), new DPoint3d(3, 1, 0), ref miss));
+            Assert.Equal(3, miss.X, 9);
 
             // Skew lines 5 apart: nothing is written.
             DPoint3d far = new DPoint3d(9, 9, 9);
             Assert.False(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(1, -1, 5), new DPoint3d(1, 1, 5), ref far));
             Assert.Equal(9, far.X);
-
-            // isVFocus: the crossing point is computed but not accepted.
-            DPoint3d focus = new DPoint3d();
-            Assert.False(PublicFunMethods.Intersection_Point(new DPoint3d(0, 0, 0), new DPoint3d(2, 0, 0), new DPoint3d(1, -1, 0), new DPoint3d(1, 1, 0), ref focus, true));
-            Assert.Equal(1, focus.X, 9);
         }
     }
 }
