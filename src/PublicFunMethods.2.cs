@@ -901,7 +901,7 @@ namespace milavan.BIMDesign.OCL
                                     }
                                 }
 
-                                dPoint.Z = ptContact1.Z;
+                                dPoint.Z = infos[i - 1].ptCarrier2.Z;
                                 dPoint.Z -= dysus;
                                 if (InsectPoint.X.DoubleUnEqual(0, 1E-3) &&
                                     InsectPoint.Y.DoubleUnEqual(0, 1E-3) &&
@@ -986,7 +986,7 @@ namespace milavan.BIMDesign.OCL
                                     }
                                 }
 
-                                dPoint.Z = ptContact2.Z;
+                                dPoint.Z = infos[i].ptCarrier2.Z;
                                 dPoint.Z -= dysus;
                                 if (InsectPoint.X.DoubleUnEqual(0, 1E-3) &&
                                     InsectPoint.Y.DoubleUnEqual(0, 1E-3) &&
@@ -1183,15 +1183,13 @@ namespace milavan.BIMDesign.OCL
                         Element pSurface2 = KSJApplication.SweepProfileAlongPath3(ele, pLinE21);
                         if (pSurface2 != null)
                         {
-                            // Only the rope surface is tagged here, not the "ZXMJ" cell. The rope
-                            // is added to the model on its own and also inside the cell.
-                            pSurface2.AddToModel();
+                            // The rope goes into the "ZXMJ" cell, which is tagged.
                             lstElem.Add(pSurface2);
                             Element cell32 = KSJCell.CreateCellElement1("ZXMJ", lstElem, DPoint3d.Zero, false);
                             if (cell32 != null)
                             {
                                 cell32.AddToModel();
-                                OCLProjectInfosItemType attribute = new OCLProjectInfosItemType(pSurface2);
+                                OCLProjectInfosItemType attribute = new OCLProjectInfosItemType(cell32);
                                 nClampIndex++;
                                 attribute.ID = "ZXMJ-" + text + "-" + nClampIndex.ToString();
                                 attribute.ColumnCode = text;

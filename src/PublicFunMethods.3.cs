@@ -41,9 +41,9 @@ namespace milavan.BIMDesign.OCL
                 bool isOutAdditionalLine = true;
                 foreach (string text in AdditionalLineSectionCodes)
                 {
-                    // Any section code containing "PW" switches the flag to false. Nothing in this
-                    // loop sets it back to true, so every later section is also built as PW.
-                    if (text.Contains("PW")) isOutAdditionalLine = false;
+                    // A section code containing "PW" is built as a PW wire, any other as an outer
+                    // (AF) wire.
+                    isOutAdditionalLine = !text.Contains("PW");
                     int num = 0;
                     List<DPoint3d> listPointAF = new List<DPoint3d>();
                     List<DPoint3d> listPointAF2 = new List<DPoint3d>();
@@ -367,13 +367,13 @@ namespace milavan.BIMDesign.OCL
 
                             var distance = startPoint.Distance(endPoint);
                             // Each span is split into six equal steps. For example, a 60 m span
-                            // gives steps of 10 m, and n = 6 lands exactly on the end point, so
-                            // the end control point is added once more by this loop.
+                            // gives steps of 10 m; the five inner points are added, as the end
+                            // control point is in the wire already.
                             var deltaDis = distance / insertPointNum;
                             var vector = endPoint - startPoint;
                             vector.NormalizeInPlace();
 
-                            for (int n = 1; n <= insertPointNum; n++)
+                            for (int n = 1; n < insertPointNum; n++)
                             {
                                 //根据弧垂表，算出z
                                 DPoint3d insertPoint = DPoint3d.Add(startPoint, vector, n * deltaDis);//插入的点
@@ -423,9 +423,8 @@ namespace milavan.BIMDesign.OCL
                                         element.AddToModel();
                                         // The ID joins "FJDX1-AF" with the section code.
                                         // ColumnCode carries the section code, not a column code.
-                                        // Name is taken from the first record for the whole route,
-                                        // so every section gets the same type name.
-                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-AF" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes[0].AdditionallineType };
+                                        // Name is the type of the section's first record.
+                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-AF" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == text).AdditionallineType };
                                         iType.Attach();
                                     }
                                 }
@@ -456,6 +455,9 @@ namespace milavan.BIMDesign.OCL
 
                             for (int n = 1; n <= insertPointNum; n++)
                             {
+                                // A middle column's control point is the P0/P1 midpoint, not in the
+                                // wire, but the last span ends on an anchor point that is.
+                                if (n == insertPointNum && i == listPointPW2.Count - 2) break;
                                 //根据弧垂表，算出z
                                 DPoint3d insertPoint = DPoint3d.Add(startPoint, vector, n * deltaDis);//插入的点
                                 insertPoint.Z = startPoint.Z;
@@ -487,7 +489,7 @@ namespace milavan.BIMDesign.OCL
                                         element.AddToModel();
                                         // The ID prefix is "FJDX1-PW" here, so AF and PW wires of
                                         // the same section can be told apart.
-                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-PW" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes[0].AdditionallineType };
+                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-PW" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == text).AdditionallineType };
                                         iType.Attach();
                                     }
                                 }
@@ -543,9 +545,7 @@ namespace milavan.BIMDesign.OCL
                         info.Distance = dis;
                         lineInfos.Add(info);
                     }
-                    // The progress maximum is the number of sections, while the updates below use
-                    // column indices.
-                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线2……", alignment.Name, text), 0, AdditionalLineSectionCodes2.Count);
+                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线2……", alignment.Name, text), 0, lineInfos.Count);
                     // The same distance ordering as in the first wire makes index 0 and the last
                     // index the end columns.
                     lineInfos.Sort((x, y) => x.Distance.CompareTo(y.Distance));
@@ -659,7 +659,7 @@ namespace milavan.BIMDesign.OCL
                                         {
                                             // At the last column the point nearer the start is
                                             // kept, again facing into the section.
-                                            if (linearPoint1.DistanceAlong < linearPoint2.DistanceAlong)
+                                            if (linearPoint1.DistanceAlong > linearPoint2.DistanceAlong)
                                             {
                                                 listPointMidControl.Add(item.ptAnchorAF2);
                                                 listPointAF.Add(item.ptAnchorAF2);
@@ -730,22 +730,25 @@ namespace milavan.BIMDesign.OCL
                                     DPoint3d ptAF12 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P2");
                                     LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF11);
                                     LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF12);
-                                    // Of the two candidate pairs, the one whose first point lies
-                                    // nearer the alignment in absolute offset is used. That pair
-                                    // feeds the PW wire.
-                                    if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                    if (linearPoint1 != null && linearPoint2 != null)
                                     {
-                                        item.ptFeedbackLine1 = ptAF11;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1");
-                                        listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
-                                        listPointPW.Add(item.ptFeedbackLine2);
-                                    }
-                                    else
-                                    {
-                                        item.ptFeedbackLine1 = ptAF12;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
-                                        listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
-                                        listPointPW.Add(item.ptFeedbackLine2);
+                                        // Of the two candidate pairs, the one whose first point lies
+                                        // nearer the alignment in absolute offset is used. That pair
+                                        // feeds the PW wire.
+                                        if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                        {
+                                            item.ptFeedbackLine1 = ptAF11;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1");
+                                            listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
+                                        else
+                                        {
+                                            item.ptFeedbackLine1 = ptAF12;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
+                                            listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
                                     }
                                 }
                                 else if (i == lineInfos.Count - 1)
@@ -754,19 +757,22 @@ namespace milavan.BIMDesign.OCL
                                     DPoint3d ptAF12 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P2");
                                     LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF11);
                                     LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF12);
-                                    if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                    if (linearPoint1 != null && linearPoint2 != null)
                                     {
-                                        item.ptFeedbackLine1 = ptAF11;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1");
-                                        listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
-                                        listPointPW.Add(item.ptFeedbackLine2);
-                                    }
-                                    else
-                                    {
-                                        item.ptFeedbackLine1 = ptAF12;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
-                                        listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
-                                        listPointPW.Add(item.ptFeedbackLine2);
+                                        if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                        {
+                                            item.ptFeedbackLine1 = ptAF11;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1");
+                                            listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
+                                        else
+                                        {
+                                            item.ptFeedbackLine1 = ptAF12;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
+                                            listPointControl.Add((item.ptFeedbackLine1 + item.ptFeedbackLine2) * 0.5);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
                                     }
                                 }
                                 else
@@ -775,26 +781,29 @@ namespace milavan.BIMDesign.OCL
                                     DPoint3d ptAF12 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P5");
                                     LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF11);
                                     LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptAF12);
-                                    if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                    if (linearPoint1 != null && linearPoint2 != null)
                                     {
-                                        item.ptFeedbackLine1 = ptAF11;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P2");
-                                        // For an intermediate column, the point between the pair
-                                        // goes into listPointControl. That list is then appended
-                                        // whole between the two feedback points of the PW wire.
-                                        listPointControl.Add(MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1"));
-                                        listPointPW.Add(item.ptFeedbackLine1);
-                                        listPointPW.AddRange(listPointControl);
-                                        listPointPW.Add(item.ptFeedbackLine2);
-                                    }
-                                    else
-                                    {
-                                        item.ptFeedbackLine1 = ptAF12;
-                                        item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
-                                        listPointControl.Add(MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P4"));
-                                        listPointPW.Add(item.ptFeedbackLine1);
-                                        listPointPW.AddRange(listPointControl);
-                                        listPointPW.Add(item.ptFeedbackLine2);
+                                        if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                        {
+                                            item.ptFeedbackLine1 = ptAF11;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P2");
+                                            // For an intermediate column, the point between the pair
+                                            // goes into listPointControl, and into the PW wire
+                                            // between the two feedback points.
+                                            listPointControl.Add(MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P1"));
+                                            listPointPW.Add(item.ptFeedbackLine1);
+                                            listPointPW.Add(listPointControl[listPointControl.Count - 1]);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
+                                        else
+                                        {
+                                            item.ptFeedbackLine1 = ptAF12;
+                                            item.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P3");
+                                            listPointControl.Add(MSUtil.GetBasePointOfCellByCellName(cellHeaderElement, "P4"));
+                                            listPointPW.Add(item.ptFeedbackLine1);
+                                            listPointPW.Add(listPointControl[listPointControl.Count - 1]);
+                                            listPointPW.Add(item.ptFeedbackLine2);
+                                        }
                                     }
                                 }
                             }
@@ -816,13 +825,15 @@ namespace milavan.BIMDesign.OCL
 
                         var distance = startPoint0.Distance(endPoint0);
                         // For example, a 45 m span gives steps of 7.5 m. Six points are placed,
-                        // the last on the end control point.
+                        // the last on the end control point, except on the last span, whose end
+                        // anchor point is in the wire already.
                         var deltaDis = distance / insertPointNum;
                         var vector = endPoint0 - startPoint0;
                         vector.NormalizeInPlace();
 
                         for (int n = 1; n <= insertPointNum; n++)
                         {
+                            if (n == insertPointNum && i == listPointMidControl.Count - 2) break;
                             //根据弧垂表，算出z
                             DPoint3d insertPoint = DPoint3d.Add(startPoint0, vector, n * deltaDis);//插入的点
                             insertPoint.Z = startPoint0.Z;
@@ -855,9 +866,9 @@ namespace milavan.BIMDesign.OCL
                                 {
                                     element.AddToModel();
                                     // The second wire's elements get no ID, only the section code,
-                                    // classification and the type name of the first record for the
-                                    // route.
-                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos[0].AdditionallineType };
+                                    // classification and the type name of the section's first
+                                    // record.
+                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == text).AdditionallineType };
                                     iType.Attach();
                                 }
                             }
@@ -891,7 +902,7 @@ namespace milavan.BIMDesign.OCL
                                 if (element != null)
                                 {
                                     element.AddToModel();
-                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos[0].AdditionallineType };
+                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == text).AdditionallineType };
                                     iType.Attach();
                                 }
                             }

@@ -35,12 +35,11 @@ namespace milavan.BIMDesign.OCL
         /// <param name="bStation">定位柱附加线代号对应的设备编码是否编码到车站 默认false不编入车站</param>
         public static void CreateAdditionalLineOne(IObjectSpace objectSpace, GeometricModel geometricModel, LinearEntity2dInPlan alignment, List<OCLProjectInfosItemType> oclProjectInfosItems, List<OCLAdditionalLineModelOne> placeModels, string anchorName, bool bStation = false)
         {
-            // Everything tagged with this section's code is removed first, including the mast
-            // assemblies. Its ItemTypeElement is deleted here, and the same list is read again
-            // below.
+            // The section's old wires (tagged with its code) are removed first; the masts' cells,
+            // which the same list gives below, stay even where a mast's code is the section's.
             foreach (var item in oclProjectInfosItems)
             {
-                if (item.ColumnCode == anchorName)
+                if (item.ColumnCode == anchorName && item.Classification == "导线")
                 {
                     item.ItemTypeElement.DeleteFromModel();
                 }
@@ -352,7 +351,7 @@ namespace milavan.BIMDesign.OCL
                                 double step = dis / nInsertNumbers;
                                 DVector3d DiffVector = ptTwo - ptOne;
                                 DiffVector.NormalizeInPlace();
-                                for (int j = 1; j <= nInsertNumbers; j++)
+                                for (int j = 1; j < nInsertNumbers; j++)
                                 {
                                     DPoint3d ptInsert = DPoint3d.Add(ptOne, DiffVector, j * step);
                                     // Start from ptOne's height and subtract the sag. Any
@@ -420,7 +419,7 @@ namespace milavan.BIMDesign.OCL
                                         ID = "FJDX1-AF-" + anchorName,
                                         ColumnCode = anchorName,
                                         Classification = "导线",
-                                        Name = placeModels[0].AdditionallineType,
+                                        Name = placeModels.Find(r => r.AnchorSectionCode == anchorName).AdditionallineType,
                                     };
                                     itemAdd.Attach();
                                 }
@@ -456,6 +455,9 @@ namespace milavan.BIMDesign.OCL
                                 DiffVector.NormalizeInPlace();
                                 for (int j = 1; j <= nInsertNumbers; j++)
                                 {
+                                    // A middle mast's span end is the P0/P1 midpoint, not in the
+                                    // chain, but the last span ends on an anchor point that is.
+                                    if (j == nInsertNumbers && i == lsAllPW.Count - 2) break;
                                     DPoint3d ptInsert = DPoint3d.Add(ptOne, DiffVector, j * step);
                                     ptInsert.Z = ptOne.Z;
                                     //根据前后两个顶点和距离计算出曲线线的Z值
@@ -480,7 +482,7 @@ namespace milavan.BIMDesign.OCL
                         }
                     }
                     //绘制样条线 
-                    if (lsPW.Count > 0)
+                    if (arr.Count > 0)
                     {
                         LinearEntity2dInPlan alignment2 = AlignmentUtil.CreateAlignmentByPointsAndElements(objectSpace, geometricModel, arr, "ocl", "Alignment\\Geom_Baseline");
                         objectSpace.StartTransientMode();
@@ -502,7 +504,7 @@ namespace milavan.BIMDesign.OCL
                                         ID = "FJDX1-PW-" + anchorName,
                                         ColumnCode = anchorName,
                                         Classification = "导线",
-                                        Name = placeModels[0].AdditionallineType,
+                                        Name = placeModels.Find(r => r.AnchorSectionCode == anchorName).AdditionallineType,
                                     };
                                     itemAdd.Attach();
                                 }

@@ -23,12 +23,12 @@ namespace milavan.BIMDesign.OCL
         public static void CreateAdditionalLineTwo(IObjectSpace objectSpace, GeometricModel geometricModel, LinearEntity2dInPlan alignment, List<OCLProjectInfosItemType> oclProjectInfosItems, List<milavan.BIMDesign.Model.OCLAdditionalLineModelTwo> placeModels, string anchorName, bool bStation = false)
         {
 
-            // Elements already generated for this anchor section carry the section name as
+            // Wires already generated for this anchor section carry the section name as
             // ColumnCode. They are deleted first so a rerun replaces them instead of adding
-            // duplicates.
+            // duplicates; the masts' cells, read below, stay.
             foreach (OCLProjectInfosItemType item in oclProjectInfosItems)
             {
-                if (item.ColumnCode == anchorName)
+                if (item.ColumnCode == anchorName && item.Classification == "导线")
                 {
                     item.ItemTypeElement.DeleteFromModel();
                 }
@@ -235,26 +235,29 @@ namespace milavan.BIMDesign.OCL
                             LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptFirstFeedback1);
                             LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptFirstFeedback2);
 
-                            // Of the two candidate fittings, the one with the smaller absolute
-                            // offset from the alignment is used, together with its partner point
-                            // (P1 or P3).
-                            if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                            if (linearPoint1 != null && linearPoint2 != null)
                             {
-                                info.ptFeedbackLine1 = ptFirstFeedback1;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P1");
+                                // Of the two candidate fittings, the one with the smaller absolute
+                                // offset from the alignment is used, together with its partner point
+                                // (P1 or P3).
+                                if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                {
+                                    info.ptFeedbackLine1 = ptFirstFeedback1;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P1");
 
-                                // End columns add the midpoint as a span anchor but only the outer
-                                // fitting point to the wire path.
-                                archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
-                            }
-                            else
-                            {
-                                info.ptFeedbackLine1 = ptFirstFeedback2;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
+                                    // End columns add the midpoint as a span anchor but only the outer
+                                    // fitting point to the wire path.
+                                    archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
+                                else
+                                {
+                                    info.ptFeedbackLine1 = ptFirstFeedback2;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
 
-                                archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
+                                    archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
                             }
                         }
                         else if (k == allInfo.Count - 1)
@@ -266,20 +269,23 @@ namespace milavan.BIMDesign.OCL
                             LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptLastFeedback1);
                             LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptLastFeedback2);
 
-                            if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                            if (linearPoint1 != null && linearPoint2 != null)
                             {
-                                info.ptFeedbackLine1 = ptLastFeedback1;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P1");
+                                if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                {
+                                    info.ptFeedbackLine1 = ptLastFeedback1;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P1");
 
-                                archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
-                            }
-                            else
-                            {
-                                info.ptFeedbackLine1 = ptLastFeedback2;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
-                                archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
+                                    archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
+                                else
+                                {
+                                    info.ptFeedbackLine1 = ptLastFeedback2;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
+                                    archorPoints2.Add((info.ptFeedbackLine1 + info.ptFeedbackLine2) * 0.5);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
                             }
                         }
                         else
@@ -291,26 +297,29 @@ namespace milavan.BIMDesign.OCL
                             LinearPoint linearPoint1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptFirstFeedback1);
                             LinearPoint linearPoint2 = alignment.PlanGeometry.ProjectPointOnPerpendicular(ptLastFeedback1);
 
-                            // Intermediate columns pick P0..P2 or P5..P3 depending on which side
-                            // lies nearer the alignment. The middle point, P1 or P4, is the one
-                            // collected into archorPoints2.
-                            if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                            if (linearPoint1 != null && linearPoint2 != null)
                             {
-                                info.ptFeedbackLine1 = ptFirstFeedback1;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P2");
-                                archorPoints2.Add(MSUtil.GetBasePointOfCellByCellName(element, "P1"));
-                                lstDgnPoints.Add(info.ptFeedbackLine1);
-                                lstDgnPoints.AddRange(archorPoints2);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
-                            }
-                            else
-                            {
-                                info.ptFeedbackLine1 = ptLastFeedback1;
-                                info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
-                                archorPoints2.Add(MSUtil.GetBasePointOfCellByCellName(element, "P4"));
-                                lstDgnPoints.Add(info.ptFeedbackLine1);
-                                lstDgnPoints.AddRange(archorPoints2);
-                                lstDgnPoints.Add(info.ptFeedbackLine2);
+                                // Intermediate columns pick P0..P2 or P5..P3 depending on which side
+                                // lies nearer the alignment. The middle point, P1 or P4, is the one
+                                // collected into archorPoints2.
+                                if (Math.Abs(linearPoint1.Offset) < Math.Abs(linearPoint2.Offset))
+                                {
+                                    info.ptFeedbackLine1 = ptFirstFeedback1;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P2");
+                                    archorPoints2.Add(MSUtil.GetBasePointOfCellByCellName(element, "P1"));
+                                    lstDgnPoints.Add(info.ptFeedbackLine1);
+                                    lstDgnPoints.Add(archorPoints2[archorPoints2.Count - 1]);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
+                                else
+                                {
+                                    info.ptFeedbackLine1 = ptLastFeedback1;
+                                    info.ptFeedbackLine2 = MSUtil.GetBasePointOfCellByCellName(element, "P3");
+                                    archorPoints2.Add(MSUtil.GetBasePointOfCellByCellName(element, "P4"));
+                                    lstDgnPoints.Add(info.ptFeedbackLine1);
+                                    lstDgnPoints.Add(archorPoints2[archorPoints2.Count - 1]);
+                                    lstDgnPoints.Add(info.ptFeedbackLine2);
+                                }
                             }
                         }
 
@@ -338,10 +347,12 @@ namespace milavan.BIMDesign.OCL
                 var vector = point2 - point1;
                 vector.NormalizeInPlace();
 
-                // j runs to decompositionNumber, so the last point falls on point2 itself. Six
-                // divisions of a 60 m span give points every 10 m.
+                // j runs to decompositionNumber, so the last point falls on point2 itself, a middle
+                // column's midpoint; the last span's point2 is an anchor point, in the wire
+                // already. Six divisions of a 60 m span give points every 10 m.
                 for (int j = 1; j <= decompositionNumber; j++)
                 {
+                    if (j == decompositionNumber && i == archorPoints1.Count - 2) break;
                     var newPoint = DPoint3d.Add(point1, vector, j * dis);
                     // Z is reset to the start height because GetCableInfos already returns the
                     // H1-to-H2 height change, so taking Z from the direction vector as well would
@@ -399,7 +410,7 @@ namespace milavan.BIMDesign.OCL
                                 ID = "FJDX1-HL-" + anchorName,
                                 ColumnCode = anchorName,
                                 Classification = "导线",
-                                Name = placeModels[0].AdditionallineType
+                                Name = myEntitys[0].AdditionallineType
                             };
                             ackLinesProjectInfosItemType.Attach();
                         }
@@ -442,7 +453,7 @@ namespace milavan.BIMDesign.OCL
                             {
                                 ColumnCode = anchorName,
                                 Classification = "导线",
-                                Name = placeModels[0].AdditionallineType
+                                Name = myEntitys[0].AdditionallineType
                             };
                             ackLinesProjectInfosItemType.Attach();
                         }

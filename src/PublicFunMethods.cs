@@ -394,7 +394,8 @@ namespace milavan.BIMDesign.OCL
 
 
                             strCarpalArmName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + mbModel.CarpalArmType;
-                            if (mbModel.ColumnCode != catenaryModel.ColumnCode)
+                            // No row for the first column: the hardbeam's own cantilever.
+                            if (mbModel.ColumnCode == null)
                             {
                                 strCarpalArmName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + hardbeamMBModel.CarpalArmType;
                             }

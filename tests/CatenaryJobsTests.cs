@@ -61,12 +61,25 @@ namespace milavan.BIMDesign.OCL.Tests
                     parts.ForEach(p => p.DeleteFromModel());
                     KSJ.SDK.MstnNet.KSJCell.CreateCellElement1(column.Key, parts, Bentley.GeometryNET.DPoint3d.Zero, false).AddToModel();
                 }
+                // A PW section over the same masts comes before ZAF01.
+                DbHelper.Execute("INSERT INTO ocl_additional_line_one SELECT rail_point_code, route_code, 'ZPW01', column_code, additionalline_type FROM ocl_additional_line_one WHERE anchor_section_code = 'ZAF01'");
+                DbHelper.Execute("UPDATE ocl_additional_line_one SET rowid = -rowid WHERE anchor_section_code = 'ZPW01'");
                 sample.Keyin("EBDOCLCmd CreateOCLStationCatenary");
                 var elements = sample.Elements();
                 // Two spans of 50 with 5 droppers each.
                 Assert.Equal(new[] { "CLS-ZMD01", "JCX-ZMD01" }.Concat(Enumerable.Repeat(Enumerable.Range(1, 5), 2).SelectMany(r => r).Select(j => "DX-ZMD01-" + j)).OrderBy(id => id, System.StringComparer.Ordinal), Ids(elements, "ZMD01"));
+                Assert.Equal(new[] { "FJDX1-PWZPW01" }, Ids(elements, "ZPW01"));
                 Assert.Equal(new[] { "FJDX1-AFZAF01" }, Ids(elements, "ZAF01"));
                 Assert.Empty(sample.Messages);
+
+                // A hardbeam column whose first column is Z3 hangs from Z3's cantilever WB1 (its own WB2 is placed nowhere).
+                DbHelper.Execute("INSERT INTO ocl_hardbeam VALUES('S02', 'YG1', 'Z3')");
+                DbHelper.Execute("INSERT INTO ocl_hardbeam_mast_bracket VALUES('S02', 'H1', 'YG1', 'WB2', NULL)");
+                var z3 = KSJ.SDK.PlatformNET.ItemType.KSJItemType.FindAllInstance<ItemType.OCLProjectInfosItemType>(model).Select(i => new ItemType.OCLProjectInfosItemType(i)).Where(i => i.ColumnCode == "Z3").Select(i => i.ItemTypeElement).ToList();
+                var errors = new List<string>();
+                var h1 = PublicFunMethods.GetMBInfos(z3, new Model.OCLCatenaryModel { ColumnCode = "H1" }, ref errors, true);
+                Assert.Empty(errors);
+                Assert.NotEqual(0, h1.ptContact1.Z);
             }
         }
 
