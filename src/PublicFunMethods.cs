@@ -395,7 +395,7 @@ namespace milavan.BIMDesign.OCL
 
                             strCarpalArmName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + mbModel.CarpalArmType;
                             // No row for the first column: the hardbeam's own cantilever.
-                            if (mbModel.ColumnCode == null)
+                            if (mbModel.ColumnCode != hardbeam.ColumnCode1)
                             {
                                 strCarpalArmName = EBDSystem.Instance.DgnlibTempaltePath + "\\" + hardbeamMBModel.CarpalArmType;
                             }
