@@ -210,7 +210,7 @@ namespace milavan.BIMDesign.OCL
                 //1.创建上腕臂对象
                 string upper_wrist_seat_type = preconfiguration_Arc.upper_wrist_seat_type;
                 Element eleCellUpper = KSJCell.CreateCellFromLib(upper_wrist_seat_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), false, templateFile);
-                Element eleCellDown = KSJCell.CreateCellFromLib(upper_wrist_seat_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), false, templateFile);
+                Element eleCellDown = KSJCell.CreateCellFromLib(preconfiguration_Arc.lower_wrist_seat_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), false, templateFile);
 
                 elements1.Add(eleCellUpper);
                 elements1.Add(eleCellDown);
@@ -1215,7 +1215,7 @@ namespace milavan.BIMDesign.OCL
                 double Y7 = 0;
                 if (bIsRotate)
                 {
-                    a = System.Math.Atan((sInfoModel.Hs * dUnit + sInfoModel.Hc * dUnit) / (X2 - M3)) + System.Math.Asin(sclzg / System.Math.Sqrt((M3 - x5) * (M3 - x5) + (Y5 - N3) * (Y5 - N3)));
+                    a = System.Math.Atan((sInfoModel.Hs * dUnit - sInfoModel.Hc * dUnit) / (X2 - M3)) + System.Math.Asin(sclzg / System.Math.Sqrt((M3 - x5) * (M3 - x5) + (Y5 - N3) * (Y5 - N3)));
                     x6 = x5 + System.Math.Cos(a) * sclzsk / 2;
                     Y6 = Y5 - System.Math.Sin(a) * sclzsk / 2;
                 }

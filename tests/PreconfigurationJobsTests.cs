@@ -11,6 +11,7 @@ using Bentley.GeometryNET;
 using Bentley.MstnPlatformNET;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
+using milavan.BIMDesign.DB;
 using milavan.BIMDesign.Model;
 using milavan.BIMDesign.UI;
 using Xunit;
@@ -68,6 +69,27 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(new[] { "心形环 XH-3", "4", "承力索座 CZ-70", "4", "腕臂底座 TDZ-18", "8" },
                     new[] { "A5", "B5", "A6", "B6", "A7", "B7" }.Select(c => cells[c]));
                 Assert.False(cells.ContainsKey("A8"));
+            }
+        }
+
+        [Fact]
+        public void PreconfigurationTakesTheLowerSeatTypeAndACarrierAtOrBelowTheUpperSeat()
+        {
+            using (var sample = new Sample())
+            {
+                // The lower bases of another make; the 正 poles 1 and 5 carry the cable at and below the upper base (7.2 m).
+                DbHelper.Execute("UPDATE ocl_cantilever_preconfiguration_arc SET lower_wrist_seat_type = @p0", "下腕臂底座");
+                DbHelper.Execute("UPDATE ocl_preconfiguration_size SET type4 = @p0", "下腕臂底座");
+                DbHelper.Execute("UPDATE ocl_scene_infos SET hc = 7200 WHERE column_code = '1'");
+                DbHelper.Execute("UPDATE ocl_scene_infos SET hc = 7100 WHERE column_code = '5'");
+                sample.Keyin("EBDOCLCmd CreateOCLPreconfiguration");
+
+                var cells = Cells(Path.Combine(sample.Dir, "YP1.xlsx"));
+                Assert.Equal(new[] { "腕臂底座 TDZ-18", "4", "腕臂底座 TDZ-25", "4" }, new[] { "A7", "B7", "A8", "B8" }.Select(c => cells[c]));
+                // The carrier cable passes the poles (0 and 100 m) at their heights.
+                var wires = sample.Elements().Where(e => (string)e.Attribute("Type") == "MeshHeader").SelectMany(Sample.Points).ToList();
+                Assert.Contains(wires, p => System.Math.Abs(p[0]) < 1e-6 && System.Math.Abs(p[2] - 7.2) < 0.005);
+                Assert.Contains(wires, p => System.Math.Abs(p[0] - 100) < 1e-6 && System.Math.Abs(p[2] - 7.1) < 0.005);
             }
         }
 
