@@ -1463,8 +1463,8 @@ namespace milavan.BIMDesign.OCL
             elasticPoints.Sort((DPoint3d a, DPoint3d b) => { return a.X.CompareTo(b.X); });
             // Elastic points come in groups of four per sling: top, bottom, and the matching pair
             // at the other end. They are sorted by X and consumed four at a time, and no sling is
-            // drawn unless more than four points exist.
-            if (elasticPoints.Count > 4)
+            // drawn unless at least four points exist.
+            if (elasticPoints.Count >= 4)
             {
                 //绘制锚线
                 for (int n = 0; n < elasticPoints.Count - 3; n += 4)

@@ -245,9 +245,7 @@ namespace milavan.BIMDesign.OCL
                     {
                         continue;
                     }
-                    // The range is 0 to Count-1, while updates run from 1 to Count, so the last
-                    // update goes one past the stated maximum.
-                    KSJProgressBar.StartProgressBar(string.Format("正在放置股道{0}的隧外接触网模型……", routeCode), 0, mastAndBracketModel.Count - 1);
+                    KSJProgressBar.StartProgressBar(string.Format("正在放置股道{0}的隧外接触网模型……", routeCode), 0, mastAndBracketModel.Count);
                     for (int i = 0; i < mastAndBracketModel.Count; ++i)
                     {
                         // Preset column components with the same column code are deleted before
@@ -317,6 +315,7 @@ namespace milavan.BIMDesign.OCL
             }
             catch (Exception ex)
             {
+                KSJProgressBar.EndProgressBar();
                 MessageCenter.Instance.ShowErrorMessage("创建接触网模型失败", ex.Message, true);
             }
         }

@@ -246,7 +246,7 @@ namespace milavan.BIMDesign.OCL
                         continue;
                     }
                     //开启进度条（CreateMastAndBracket）
-                    KSJProgressBar.StartProgressBar(string.Format("正在放置股道{0}的隧内接触网模型……", routeCode), 0, infosAll.Count - 1);
+                    KSJProgressBar.StartProgressBar(string.Format("正在放置股道{0}的隧内接触网模型……", routeCode), 0, infosAll.Count);
                     for (var index = 0; index < infosAll.Count;
                     index++)
                     {
@@ -506,6 +506,7 @@ namespace milavan.BIMDesign.OCL
             }
             catch (Exception err)
             {
+                KSJProgressBar.EndProgressBar();
                 MessageCenter.Instance.ShowErrorMessage("创建接触网模型失败", err.Message, true);
             }
 

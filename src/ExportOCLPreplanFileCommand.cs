@@ -101,7 +101,7 @@ namespace milavan.BIMDesign.OCL
             {
                 return false;
             }
-            FolderBrowserDialog dialog = new FolderBrowserDialog() { Description = "请选择文件路径" };
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog() { Description = "请选择文件路径" })
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 string strPath = dialog.SelectedPath;

@@ -224,9 +224,7 @@ namespace milavan.BIMDesign.OCL
                                 List<MastAndBracketModel> lines = model_collects.FindAll(a => a.RouteCode == routeCode);
                                 if (lines.Count != 0)
                                 {
-                                    // The range is 0 to Count-1, but updates pass i+1, so the last
-                                    // update reaches Count.
-                                    KSJProgressBar.StartProgressBar(string.Format("正在刷新股道{0}的隧外接触网模型……", r.route_name), 0, lines.Count - 1);
+                                    KSJProgressBar.StartProgressBar(string.Format("正在刷新股道{0}的隧外接触网模型……", r.route_name), 0, lines.Count);
                                     for (int i = 0; i < lines.Count; i++)
                                     {
                                         foreach (OCLProjectInfosItemType type in itemtypes)
@@ -507,10 +505,9 @@ namespace milavan.BIMDesign.OCL
                     {
                         string strPath1 = GeneralUtil.ComApp.ActiveDesignFile.FullName;
                         strPath1 = System.IO.Path.ChangeExtension(strPath1, "txt");
-                        // This is the same .txt path as the id log. FileMode.Create truncates it,
-                        // so when both lists have entries the file keeps only the error column
-                        // codes.
-                        FileStream fs1 = new FileStream(strPath1, FileMode.Create);
+                        // This is the same .txt path as the id log, so when this run wrote that
+                        // log the error column codes are appended after it.
+                        FileStream fs1 = new FileStream(strPath1, maxids.Count > 0 ? FileMode.Append : FileMode.Create);
                         StreamWriter m_streamWriter1 = new StreamWriter(fs1, Encoding.Default);
                         //开始写入
                         foreach (string errorColumnCode in errorColumnCode1)
@@ -532,6 +529,7 @@ namespace milavan.BIMDesign.OCL
             }
             catch (Exception err)
             {
+                KSJProgressBar.EndProgressBar();
                 // Any failure shows the full exception text. Elements already added or deleted
                 // before the error stay as they are.
                 MessageBox.Show(err.ToString());
