@@ -1221,7 +1221,7 @@ namespace milavan.BIMDesign.OCL
                 }
                 else
                 {
-                    a = -System.Math.Atan((sInfoModel.Hs * dUnit - sInfoModel.Hc * dUnit) / (X2 - M3)) + System.Math.Asin(sclzg / System.Math.Sqrt((M3 - X2) * (M3 - X2) + (Y5 - N3) * (Y5 - N3)));
+                    a = -System.Math.Atan((sInfoModel.Hc * dUnit - sInfoModel.Hs * dUnit) / (X2 - M3)) + System.Math.Asin(sclzg / System.Math.Sqrt((M3 - X2) * (M3 - X2) + (Y5 - N3) * (Y5 - N3)));
                     x6 = x5 - System.Math.Cos(a) * sclzsk / 2;
                     Y6 = Y5 + System.Math.Sin(a) * sclzsk / 2;
                 }

@@ -77,19 +77,20 @@ namespace milavan.BIMDesign.OCL.Tests
         {
             using (var sample = new Sample())
             {
-                // The lower bases of another make; the 正 poles 1 and 5 carry the cable at and below the upper base (7.2 m).
+                // The lower bases of another make; the 正 poles 1 and 5 and the 反 pole 7 carry the cable at and below the
+                // upper base (7.2 m).
                 DbHelper.Execute("UPDATE ocl_cantilever_preconfiguration_arc SET lower_wrist_seat_type = @p0", "下腕臂底座");
                 DbHelper.Execute("UPDATE ocl_preconfiguration_size SET type4 = @p0", "下腕臂底座");
                 DbHelper.Execute("UPDATE ocl_scene_infos SET hc = 7200 WHERE column_code = '1'");
-                DbHelper.Execute("UPDATE ocl_scene_infos SET hc = 7100 WHERE column_code = '5'");
+                DbHelper.Execute("UPDATE ocl_scene_infos SET hc = 7100 WHERE column_code IN ('5', '7')");
                 sample.Keyin("EBDOCLCmd CreateOCLPreconfiguration");
 
                 var cells = Cells(Path.Combine(sample.Dir, "YP1.xlsx"));
                 Assert.Equal(new[] { "腕臂底座 TDZ-18", "4", "腕臂底座 TDZ-25", "4" }, new[] { "A7", "B7", "A8", "B8" }.Select(c => cells[c]));
-                // The carrier cable passes the poles (0 and 100 m) at their heights.
+                // The carrier cable passes the poles (0, 100 and 150 m) at their heights.
                 var wires = sample.Elements().Where(e => (string)e.Attribute("Type") == "MeshHeader").SelectMany(Sample.Points).ToList();
-                Assert.Contains(wires, p => System.Math.Abs(p[0]) < 1e-6 && System.Math.Abs(p[2] - 7.2) < 0.005);
-                Assert.Contains(wires, p => System.Math.Abs(p[0] - 100) < 1e-6 && System.Math.Abs(p[2] - 7.1) < 0.005);
+                foreach (var pole in new[] { new[] { 0, 7.2 }, new[] { 100, 7.1 }, new[] { 150, 7.1 } })
+                    Assert.Contains(wires, p => System.Math.Abs(p[0] - pole[0]) < 1e-6 && System.Math.Abs(p[2] - pole[1]) < 0.005);
             }
         }
 
