@@ -319,9 +319,12 @@ namespace milavan.BIMDesign.OCL
 
 
 
-                            // Find returns null when no route model has this name. The next line
-                            // dereferences it.
+                            // A route name with no route model of the site is skipped as well.
                             RouteModel routeModel = routeModels.Find(x => x.Name == routName);
+                            if (routeModel == null)
+                            {
+                                continue;
+                            }
 
                             List<route_block> bmRouteJDs = new List<route_block>();
                             route_block block = new route_block();
@@ -644,6 +647,7 @@ namespace milavan.BIMDesign.OCL
                                                     if (InTunnel(alignment, beginpostion, tunnelModels))
                                                     {
                                                         drawNo1 = model.MidAnchorDrawnoTunnel;
+                                                        columnDt.TryGetValue(drawNo1, out valueDt);
                                                         DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
 
                                                         bracket.column_code = "T" + position.ToString();
@@ -986,6 +990,7 @@ namespace milavan.BIMDesign.OCL
                                                     if (InTunnel(alignment, beginpostion, tunnelModels))
                                                     {
                                                         drawNo1 = model.MidAnchorDrawnoTunnel;
+                                                        columnDt.TryGetValue(drawNo1, out valueDt);
 
                                                         DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
 
@@ -1088,10 +1093,15 @@ namespace milavan.BIMDesign.OCL
                                                         bracket.anchor_distance = double.Parse(data["承力索下锚底座高度(m)"].ToString());
                                                         bracket.anchor_direction = data["下锚方向"].ToString();
 
-                                                        // For the first and last end-joint rows outside a
-                                                        // tunnel, only a bracket record is written here,
-                                                        // with no catenary record.
                                                         oclJobBracketTemplates.Add(bracket);
+
+                                                        DB.ocl_catenary item = new DB.ocl_catenary();
+                                                        item.column_code = position.ToString();
+                                                        item.anchor_section_code = model.AnchorCode;
+                                                        item.rail_point_code = model.RailPointCode;
+                                                        item.route_code = routeModel.Route.route_code;
+                                                        item.carrier_type = valueDt.Rows[index]["悬挂类型"].ToString();
+                                                        oclCuatenary.Add(item);
                                                     }
                                                 }
                                                 else if (fCount == endCount)
@@ -1201,6 +1211,14 @@ namespace milavan.BIMDesign.OCL
                                                         bracket.anchor_direction = data["下锚方向"].ToString();
 
                                                         oclJobBracketTemplates.Add(bracket);
+
+                                                        DB.ocl_catenary item = new DB.ocl_catenary();
+                                                        item.column_code = position.ToString();
+                                                        item.anchor_section_code = model.AnchorCode;
+                                                        item.rail_point_code = model.RailPointCode;
+                                                        item.route_code = routeModel.Route.route_code;
+                                                        item.carrier_type = valueDt.Rows[index]["悬挂类型"].ToString();
+                                                        oclCuatenary.Add(item);
                                                     }
                                                 }
                                                 else
@@ -1420,14 +1438,11 @@ namespace milavan.BIMDesign.OCL
                                                 bracket.corresponding_route = routName;
                                                 if (isLeft)
                                                 {
-                                                    // Unlike the other tunnel masts, this uses the
-                                                    // outside clearance and outside signs, and library
-                                                    // prefixes from the outside folders.
-                                                    bracket.cx = -OclDistance;
+                                                    bracket.cx = HoleOclDistance;
                                                 }
                                                 else
                                                 {
-                                                    bracket.cx = OclDistance;
+                                                    bracket.cx = -HoleOclDistance;
                                                 }
 
                                                 int routePosition = GetRoutePosition(beginpostion, bmRouteJDs, isLeft);
@@ -1436,27 +1451,25 @@ namespace milavan.BIMDesign.OCL
                                                 {
                                                     index = 1;
                                                 }
-                                                bracket.column_type = units2 + valueDt.Rows[index]["钢柱型号"].ToString();
+                                                bracket.column_type = unitt1 + valueDt.Rows[index]["钢柱型号"].ToString();
                                                 bracket.distance = double.Parse(valueDt.Rows[index]["腕臂安装高度(m)"].ToString());
                                                 if (routePosition == 0)
                                                 {
-                                                    bracket.carpal_arm_type = units3 + valueDt.Rows[index]["直线段、缓和曲线段"].ToString();
+                                                    bracket.carpal_arm_type = unitt2 + valueDt.Rows[index]["直线段、缓和曲线段"].ToString();
                                                 }
                                                 else if (routePosition == 1)
                                                 {
-                                                    bracket.carpal_arm_type = units3 + valueDt.Rows[index]["曲线段曲外"].ToString();
+                                                    bracket.carpal_arm_type = unitt2 + valueDt.Rows[index]["曲线段曲外"].ToString();
                                                 }
                                                 else if (routePosition == 2)
                                                 {
-                                                    bracket.carpal_arm_type = units3 + valueDt.Rows[index]["曲线段曲内"].ToString();
+                                                    bracket.carpal_arm_type = unitt2 + valueDt.Rows[index]["曲线段曲内"].ToString();
                                                 }
 
                                                 oclTunnelJobBracketTemplates.Add(bracket);
 
                                                 DB.ocl_catenary item = new DB.ocl_catenary();
-                                                // The catenary code has no "T" prefix, unlike the
-                                                // tunnel bracket code beside it.
-                                                item.column_code = position.ToString();
+                                                item.column_code = "T" + position.ToString();
                                                 item.anchor_section_code = model.AnchorCode;
                                                 item.rail_point_code = model.RailPointCode;
                                                 item.route_code = routeModel.Route.route_code;
@@ -1540,6 +1553,7 @@ namespace milavan.BIMDesign.OCL
                                                 if (InTunnel(alignment, beginpostion, tunnelModels))
                                                 {
                                                     drawNo1 = model.MidAnchorDrawnoTunnel;
+                                                    columnDt.TryGetValue(drawNo1, out valueDt);
 
                                                     DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
 
@@ -1657,6 +1671,7 @@ namespace milavan.BIMDesign.OCL
                                                 if (InTunnel(alignment, beginpostion, tunnelModels))
                                                 {
                                                     drawNo1 = model.MidAnchorDrawnoTunnel;
+                                                    columnDt.TryGetValue(drawNo1, out valueDt);
 
 
                                                     DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
@@ -1874,10 +1889,7 @@ namespace milavan.BIMDesign.OCL
                                                     item.anchor_section_code = model.AnchorCode;
                                                     item.rail_point_code = model.RailPointCode;
                                                     item.route_code = routeModel.Route.route_code;
-                                                    // The interior rows of a non-first section's outside
-                                                    // end joint take the front-section suspension
-                                                    // column. The tunnel branch above uses the rear one.
-                                                    item.carrier_type = data["悬挂1类型(前锚段)"].ToString();
+                                                    item.carrier_type = data["悬挂2类型(后锚段)"].ToString();
                                                     oclCuatenary.Add(item);
                                                 }
 
@@ -1941,7 +1953,23 @@ namespace milavan.BIMDesign.OCL
                     }
                     KSJProgressBar.EndProgressBar();
 
-
+                    KSJProgressBar.StartProgressBar("正在写入接触悬挂……", 0, oclCuatenary.Count);
+                    writeCount = 0;
+                    foreach (var item in oclCuatenary)
+                    {
+                        writeCount++;
+                        // Keyed on rail point, anchor section and column code.
+                        if (item.Exists(item.rail_point_code, item.anchor_section_code, item.column_code))
+                        {
+                            item.Update();
+                        }
+                        else
+                        {
+                            item.Add();
+                        }
+                        KSJProgressBar.UpdateProgressBar(writeCount, "");
+                    }
+                    KSJProgressBar.EndProgressBar();
 
                 }
                 // These run even when the dialog is cancelled, because they sit outside the OK

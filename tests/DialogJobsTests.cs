@@ -128,11 +128,39 @@ namespace milavan.BIMDesign.OCL.Tests
                 Assert.Equal(new[] { "SD1", "SWB1", "SXM1" }, new[] { "column_type", "carpal_arm_type", "anchor_type" }.Select(c => Path.GetFileName((string)tunnel[c])));
                 Assert.False(masts.ContainsKey("13"));
 
+                // Each mast of a section gets its catenary row under the section's code.
+                var catenary = DbHelper.Query("SELECT column_code, carrier_type FROM ocl_catenary WHERE anchor_section_code = 'MD1-2' ORDER BY column_code").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(Enumerable.Range(0, 9).Select(n => (15 + 2 * n).ToString()), catenary.Select(r => (string)r[0]));
+                Assert.All(catenary, r => Assert.Equal("JTMH120+CTMH150", r[1]));
+
                 // Then every mast is placed, the tunnel's too.
                 var ids = sample.Elements().Select(e => Sample.Property(e, "ID")).ToList();
                 Assert.All(masts.Keys, code => Assert.Contains("ZZ-" + code, ids));
                 Assert.Contains("WB-15", ids);
                 Assert.Contains("DZ-T13", ids);
+            }
+        }
+
+        [Fact]
+        public void QuickEnterDatasTakesEveryTunnelMastFromTheTunnelTables()
+        {
+            using (var sample = new Sample())
+            {
+                // Two more short tunnels: over the last start-joint mast of 正线1 (T5, after an outside
+                // one), over an intermediate mast of 正线1's second section (T23) and over the first
+                // end-joint mast of 正线2's second section (T26, after an outside intermediate one).
+                DbHelper.Execute("INSERT INTO tunnel VALUES('TN2', 'S01', 'R01', 'K10+090.000', 'K10+120.000'), ('TN3', 'S01', 'R01', 'K10+650.000', 'K10+700.000')");
+                sample.Answer<OCLQuickPlaceForm>(f => Sample.Click(f, "btnOK"));
+                sample.Keyin("EBDOCLCmd QuickEnterDatas");
+
+                var tunnel = DbHelper.Query("SELECT * FROM ocl_tunnel_mast_bracket WHERE column_code IN ('T5', 'T23', 'T26')").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(3, tunnel.Count);
+                Assert.All(tunnel, m =>
+                {
+                    Assert.Equal((string)m["corresponding_route"] == "正线1" ? 2.8 : -2.8, (double)m["cx"]);
+                    Assert.Equal(@"隧内区间接触网族库文件\2、支吊柱\隧内吊柱.dgnlib\SD1", m["column_type"]);
+                    Assert.Equal(@"隧内区间接触网族库文件\3、腕臂\隧内腕臂.dgnlib\SWB1", m["carpal_arm_type"]);
+                });
             }
         }
     }

@@ -63,6 +63,7 @@ namespace milavan.BIMDesign.DB
         public int hanging_string_num;
 
         public ocl_catenary() : base(nameof(rail_point_code), nameof(anchor_section_code), nameof(column_code)) { }
+        public bool Exists(string rail_point_code, string anchor_section_code, string column_code) => RowExists(rail_point_code, anchor_section_code, column_code);
     }
 
     /// <summary>The parts (cell names in 腕臂零配件.dgnlib) of one cantilever arrangement.</summary>
