@@ -412,9 +412,9 @@ namespace milavan.BIMDesign.OCL
                 dimInfos.dLength = L1 * 1000;//单位 mm
                 lstDimInfos.Add(dimInfos);
                 //绘制支撑管-下臂
-                Element eleCellxdsdwzczj2 = KSJCell.CreateCellFromLib(preconfiguration_Arc.Insulator_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);
-                MSUtil.Move(eleCellxdsdwzczj2, point_download);
-                DPoint3d point_Insulator1 = MSUtil.GetBasePointOfCellByCellName(eleCellxdsdwzczj2, "P0");
+                Element eleCellInsulator1 = KSJCell.CreateCellFromLib(preconfiguration_Arc.Insulator_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);
+                MSUtil.Move(eleCellInsulator1, point_download);
+                DPoint3d point_Insulator1 = MSUtil.GetBasePointOfCellByCellName(eleCellInsulator1, "P0");
 
                 var circle1 = KSJApplication.CreateCircleElement1(point_Insulator1, pipelength_radius, matrix3d, 0);
                 var line1 = KSJApplication.CreateLineElement2(point_Insulator1, DPoint3d.Add(point_Insulator1, DVector3d.UnitX, L2));
@@ -459,7 +459,7 @@ namespace milavan.BIMDesign.OCL
 
 
                 MSUtil.Rotate(eleCellzcbzdt2, 1, point_download, -cblRadian);
-                MSUtil.Rotate(eleCellxdsdwzczj2, 1, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellInsulator1, 1, point_download, -cblRadian);
                 MSUtil.Rotate(ele_tem2, 1, point_download, -cblRadian);
                 MSUtil.Rotate(eleCellxdsdwzczj3, 1, point_download, -cblRadian);
                 if (Math.Abs(X6) > 0.001)
@@ -470,7 +470,7 @@ namespace milavan.BIMDesign.OCL
                 MSUtil.Rotate(eleCellDZ1, 1, point_download, -cblRadian);
 
                 elements1.Add(eleCellzcbzdt2);
-                elements1.Add(eleCellxdsdwzczj2);
+                elements1.Add(eleCellInsulator1);
                 elements1.Add(ele_tem2);
                 elements1.Add(eleCellxdsdwzczj3);
                 if (Math.Abs(X6) > 0.001)
@@ -482,7 +482,7 @@ namespace milavan.BIMDesign.OCL
 
                 List<DimInfos> lstDimField = new List<DimInfos>();
 
-                DPoint3d basePoint3 = MSUtil.GetBasePointOfCellByCellName(eleCellxdsdwzczj2, "P0");
+                DPoint3d basePoint3 = MSUtil.GetBasePointOfCellByCellName(eleCellInsulator1, "P0");
                 DPoint3d toPoint3 = new DPoint3d();
                 DPoint3d CellOrigin3 = new DPoint3d();
                 DMatrix3d CellRotation3 = DMatrix3d.Identity;
@@ -824,9 +824,9 @@ namespace milavan.BIMDesign.OCL
                         point_PF1 = MSUtil.GetBasePointOfCellByCellName(eleCellFF1, "P0");
 
 
-                        DMatrix3d Diameter_Down = DMatrix3d.FromColumns(v_down_leave.CrossProduct(DVector3d.UnitY), DVector3d.UnitY, v_down_leave);
+                        DMatrix3d matrix_F = DMatrix3d.FromColumns(v_down_leave.CrossProduct(DVector3d.UnitY), DVector3d.UnitY, v_down_leave);
 
-                        var circle_F = KSJApplication.CreateCircleElement1(point_PF1, 0.0015, Diameter_Down, 0);
+                        var circle_F = KSJApplication.CreateCircleElement1(point_PF1, 0.0015, matrix_F, 0);
                         var line_F = KSJApplication.CreateLineElement2(point_PF1, point_PF);
                         Element ele_tem_F = KSJApplication.SweepProfileAlongPath3(circle_F, line_F);
                         if (ele_tem_F != null)
@@ -955,13 +955,12 @@ namespace milavan.BIMDesign.OCL
                 {
                     if (a != null)
                     {
-                        IDgnECInstance ele1 = GetECInstanceFromElement(a, "腕臂预配");
+                        IDgnECInstance ecInstance = GetECInstanceFromElement(a, "腕臂预配");
 
-                        if (ele1 != null)
+                        if (ecInstance != null)
                         {
                             StatisticsInfos statisticsInfos = new StatisticsInfos();
-                            var tem1 = ItemTypeTools.GetValue(ele1, "规格");
-                            statisticsInfos.PartName = tem1.ToString();
+                            statisticsInfos.PartName = ItemTypeTools.GetValue(ecInstance, "规格").ToString();
                             lstStatisticsInfos.Add(statisticsInfos);
                         }
                     }
@@ -1689,13 +1688,12 @@ namespace milavan.BIMDesign.OCL
             // Part rows are grouped by specification, counted, and sorted by name. They are
             // written from row 5 with name in column 1 and count in column 2. Rows 1 to 3 hold
             // project, site and anchor code.
-            var z = lstStatisticsInfos.GroupBy(p => p.PartName).ToList();
-            foreach (var item in z)
+            var groups = lstStatisticsInfos.GroupBy(p => p.PartName).ToList();
+            foreach (var item in groups)
             {
                 StatisticsInfos statisticsInfos = new StatisticsInfos();
                 statisticsInfos.PartName = item.Key;
-                var a = item.ToList();
-                statisticsInfos.PartNum = a.Count;
+                statisticsInfos.PartNum = item.ToList().Count;
                 statisticsInfosShow.Add(statisticsInfos);
             }
             statisticsInfosShow.Sort((StatisticsInfos a, StatisticsInfos b) => { return a.PartName.CompareTo(b.PartName); });

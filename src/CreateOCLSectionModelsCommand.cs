@@ -139,7 +139,7 @@ namespace milavan.BIMDesign.OCL
 
         private void Movecell(Element cell, DPoint3d pt)
         {
-            if ((cell as Element) is CellHeaderElement)
+            if (cell is CellHeaderElement)
             {
                 DPoint3d originPt;
                 ((cell as CellHeaderElement) as DisplayableElement).GetSnapOrigin(out originPt);
@@ -152,7 +152,7 @@ namespace milavan.BIMDesign.OCL
                 DPoint3d newPt = pt - originPt;
                 MSUtil.Move(tempCell, newPt);
             }
-            else if ((cell as Element) is SharedCellElement)
+            else if (cell is SharedCellElement)
             {
                 //在这仅判断共享单元的情况，目前底座板的定位点需通过sharecell创建
                 DPoint3d originPt;
@@ -263,12 +263,12 @@ namespace milavan.BIMDesign.OCL
                         List<Element> cellList = PublicFunMethods.CreateOCLModel(mastAndBracketModel[i], ref strDataList, IsStation);
                         if (cellList.Count > 0)
                         {
-                            int flag = 1;
+                            int xDirection = 1;
                             // A negative Cx means the mast is on the other side of the track, so
                             // the quarter turn is applied the opposite way.
                             if (mastAndBracketModel[i].Cx < 0)
                             {
-                                flag = -1;
+                                xDirection = -1;
                             }
                             double dis = StationEquationTools.GetDistanceFromStationString(road, mastAndBracketModel[i].Station);
                             double tempZ = 0;
@@ -281,7 +281,7 @@ namespace milavan.BIMDesign.OCL
                                 // The model is turned about Z through the track point to the
                                 // tangent plus or minus 90 degrees; for a tangent of 0 and Cx < 0,
                                 // that is -pi/2.
-                                MSUtil.Rotate(cell, (int)Bentley.Interop.MicroStationDGN.MsdCoordAxis.msdCoordAxisZ, centerPoint, tangent + flag * System.Math.PI * 0.5);
+                                MSUtil.Rotate(cell, (int)Bentley.Interop.MicroStationDGN.MsdCoordAxis.msdCoordAxisZ, centerPoint, tangent + xDirection * System.Math.PI * 0.5);
                                 cell.AddToModel();
                             }
                         }

@@ -121,8 +121,7 @@ namespace milavan.BIMDesign.OCL
         {
 
             IEnumerable<Element> elementEnumerator = Session.Instance.GetActiveDgnModel().GetGraphicElements();
-            List<Element> eles2 = elementEnumerator.ToList();
-            List<Element> eles = eles2;
+            List<Element> eles = elementEnumerator.ToList();
             List<CellHeaderElement> cells = new List<CellHeaderElement>();
 
             if (eles == null)

@@ -458,10 +458,10 @@ namespace milavan.BIMDesign.OCL
                             // line.
                             double mileage = StationEquationTools.GetDistanceFromStationString(ce, inof.Station);
                             tunnelMask.Distance = mileage;
-                            double angleTan = 0;
+                            double z = 0;
                             // The part frame is turned so local X lies across the track: the
                             // tangent direction plus or minus 90 degrees according to the side.
-                            double angle = AlignmentUtil.GetLinearPointAtThreeDSpace(ce, mileage, inof.Cx, ref angleTan).TangentDirection;
+                            double angle = AlignmentUtil.GetLinearPointAtThreeDSpace(ce, mileage, inof.Cx, ref z).TangentDirection;
                             DPoint3d point = AlignmentUtil.GetPointAtThreeDSpace(ce, mileage, inof.Cx);
 
                             foreach (var it in tunnelMastLoadEles)

@@ -71,9 +71,7 @@ namespace milavan.BIMDesign.OCL
 
         protected override void ProcessInstallParams(string unparsedParams)
         {
-            string s = unparsedParams;
-
-            if (string.IsNullOrEmpty(s))
+            if (string.IsNullOrEmpty(unparsedParams))
             {
                 //实例化构造器传入对象为空
             }
@@ -210,7 +208,7 @@ namespace milavan.BIMDesign.OCL
                             routeCodes.Add(model.RouteCode);
                         }
                     }
-                    List<string> maxids = new List<string>();
+                    List<string> messages = new List<string>();
                     foreach (string routeCode in routeCodes)
                     {
                         route r = GetRoute(routeCode);
@@ -237,24 +235,24 @@ namespace milavan.BIMDesign.OCL
                                                 type.ItemTypeElement.DeleteFromModel();
                                             }
                                         }
-                                        // maxids is passed by ref and fills up across all routes.
-                                        // It becomes the id log written below.
-                                        List<Element> results = PublicFunMethods.CreateOCLModel(lines[i], ref maxids, false);
+                                        // messages is passed by ref and fills up across all routes.
+                                        // It becomes the log written below.
+                                        List<Element> results = PublicFunMethods.CreateOCLModel(lines[i], ref messages, false);
                                         if (results.Count > 0)
                                         {
-                                            int istation = 1;
+                                            int xDirection = 1;
                                             // The sign of the offset Cx decides which side the
                                             // mast faces. A negative Cx turns it the opposite way
                                             // across the track.
                                             if (lines[i].Cx < 0)
                                             {
-                                                istation = -1;
+                                                xDirection = -1;
                                             }
                                             double station = StationEquationTools.GetDistanceFromStationString(line, lines[i].Station);
-                                            double dir = 0;
-                                            // dir is required by the call but is not used. Only
+                                            double z = 0;
+                                            // z is required by the call but is not used. Only
                                             // the tangent direction of the offset point is kept.
-                                            double angle = AlignmentUtil.GetLinearPointAtThreeDSpace(line, station, lines[i].Cx, ref dir).TangentDirection;
+                                            double angle = AlignmentUtil.GetLinearPointAtThreeDSpace(line, station, lines[i].Cx, ref z).TangentDirection;
                                             DPoint3d pt_first = AlignmentUtil.GetPointAtThreeDSpace(line, station, lines[i].Cx);
 
                                             foreach (Element e in results)
@@ -266,7 +264,7 @@ namespace milavan.BIMDesign.OCL
                                                 // Rotates about axis 2 by the tangent plus or minus
                                                 // a quarter turn. Example: tangent 0 and Cx = -3
                                                 // give -π/2, while Cx = 3 gives π/2.
-                                                e.Rotate(2, pt_first, angle + istation * Math.PI / 2);
+                                                e.Rotate(2, pt_first, angle + xDirection * Math.PI / 2);
                                                 e.AddToModel();
                                             }
                                             // The modified flag is cleared only when something was
@@ -283,7 +281,7 @@ namespace milavan.BIMDesign.OCL
                             }
                         }
                     }
-                    if (maxids.Count > 0)
+                    if (messages.Count > 0)
                     {
                         string strPath = GeneralUtil.ComApp.ActiveDesignFile.FullName;
                         // The log sits next to the design file with a .txt extension, so A.dgn
@@ -292,9 +290,9 @@ namespace milavan.BIMDesign.OCL
                         FileStream fs = new FileStream(strPath, FileMode.Create);
                         StreamWriter m_streamWriter = new StreamWriter(fs, Encoding.Default);
                         //开始写入
-                        foreach (string maxid in maxids)
+                        foreach (string message in messages)
                         {
-                            m_streamWriter.WriteLine(maxid);
+                            m_streamWriter.WriteLine(message);
                         }
                         //清空缓冲区
                         m_streamWriter.Flush();
@@ -377,18 +375,18 @@ namespace milavan.BIMDesign.OCL
                                     KSJProgressBar.StartProgressBar(string.Format("正在刷新股道{0}-{1}接触线，承力索和吊弦……", line.Name, anchorsection_name), 0, dmodels.Count);
                                     foreach (OCLCatenaryModel model in dmodels)
                                     {
-                                        List<Element> lineTypes = new List<Element>();
+                                        List<Element> columnElements = new List<Element>();
                                         foreach (OCLProjectInfosItemType type in itemtypes)
                                         {
                                             if (type != null && type.ColumnCode == model.ColumnCode)
                                             {
-                                                lineTypes.Add(type.ItemTypeElement);
+                                                columnElements.Add(type.ItemTypeElement);
                                             }
                                         }
                                         pbcount++;
                                         // Column codes that cause problems are added to
                                         // errorColumnCode1 by ref, for every route and section.
-                                        MastAndBracketInfo info = PublicFunMethods.GetMBInfos(lineTypes, model, ref errorColumnCode1, false);
+                                        MastAndBracketInfo info = PublicFunMethods.GetMBInfos(columnElements, model, ref errorColumnCode1, false);
                                         // A returned info whose column does not match is treated
                                         // as a failure and left out of the cable.
                                         if (info.ColumnCode == model.ColumnCode)
@@ -505,9 +503,9 @@ namespace milavan.BIMDesign.OCL
                     {
                         string strPath1 = GeneralUtil.ComApp.ActiveDesignFile.FullName;
                         strPath1 = System.IO.Path.ChangeExtension(strPath1, "txt");
-                        // This is the same .txt path as the id log, so when this run wrote that
+                        // This is the same .txt path as the message log, so when this run wrote that
                         // log the error column codes are appended after it.
-                        FileStream fs1 = new FileStream(strPath1, maxids.Count > 0 ? FileMode.Append : FileMode.Create);
+                        FileStream fs1 = new FileStream(strPath1, messages.Count > 0 ? FileMode.Append : FileMode.Create);
                         StreamWriter m_streamWriter1 = new StreamWriter(fs1, Encoding.Default);
                         //开始写入
                         foreach (string errorColumnCode in errorColumnCode1)

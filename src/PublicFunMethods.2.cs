@@ -346,16 +346,10 @@ namespace milavan.BIMDesign.OCL
             // both unsigned, so a run toward decreasing X or Y picks its axis too. All the lists
             // (and the sling and carrier points below) are sorted along the axis with the larger
             // span, so the alignments run in one direction.
-            DPoint3d ptStart = points.Last();
             //点中的第一个点和最后一个点作差
-            double xStart = ptStart.X;
-            DPoint3d _pt = points.First();
-            double yStart = xStart - _pt.X;
-            DPoint3d _pt2 = points.Last();
-            double xEnd = _pt2.Y;
-            DPoint3d _pt3 = points.First();
+            double xSpan = points.Last().X - points.First().X;
             //x/y方向上差值最大的沿着该方向排序
-            bool bAlongX = Math.Abs(yStart) > Math.Abs(xEnd - _pt3.Y);
+            bool bAlongX = Math.Abs(xSpan) > Math.Abs(points.Last().Y - points.First().Y);
             if (bAlongX)
             {
                 points.Sort((a, b) => a.X.CompareTo(b.X));
@@ -482,33 +476,33 @@ namespace milavan.BIMDesign.OCL
                     // Sag of the messenger wire below the straight chord at dDis2 along the
                     // carrier span. The dropper top is set at the previous carrier height minus
                     // this sag.
-                    double gg2 = GetCableInfos(dDis2, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
+                    double sag = GetCableInfos(dDis2, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
                     // The dropper's plan position is measured along the contact chord, not the
                     // carrier chord. The contact clamp goes here and the carrier clamp goes at
-                    // _dPoint3d_1.
+                    // carrierPoint.
                     DPoint3d dPoint2 = DPoint3d.Add(prev, unitSwing, dDis2);
-                    DPoint3d _dPoint3d_1 = dPoint2;
-                    _dPoint3d_1.Z = prevCarrier.Z - gg2;
+                    DPoint3d carrierPoint = dPoint2;
+                    carrierPoint.Z = prevCarrier.Z - sag;
                     //第一个和最后一个要参与拉出线路
                     if (j == 1 && prevType == "弹性")
                     {
                         DPoint3d pt1 = DPoint3d.Add(prev, unitSwing, 9);
-                        gg2 = GetCableInfos(9, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
-                        pt1.Z = prevCarrier.Z - gg2 - 0.05;
-                        _dPoint3d_1.Z = prevCarrier.Z - gg2 - 0.05 - 0.1;
+                        sag = GetCableInfos(9, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
+                        pt1.Z = prevCarrier.Z - sag - 0.05;
+                        carrierPoint.Z = prevCarrier.Z - sag - 0.05 - 0.1;
                         ptsCarrier.Add(pt1);
                         ptsContact.Add(pt1);
-                        ptsContact.Add(_dPoint3d_1);
+                        ptsContact.Add(carrierPoint);
                     }
                     else if (j == handerNum && nextType == "弹性")
                     {
                         DPoint3d pt1 = DPoint3d.Add(prev, unitSwing, dCabel2 - 9);
-                        gg2 = GetCableInfos(dCabel2 - 9, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
-                        pt1.Z = prevCarrier.Z - gg2 - 0.05;
-                        _dPoint3d_1.Z = prevCarrier.Z - gg2 - 0.05 - 0.1;
+                        sag = GetCableInfos(dCabel2 - 9, dCabel2, prevCarrier.Z, nextCarrier.Z, LineType.Carrier);
+                        pt1.Z = prevCarrier.Z - sag - 0.05;
+                        carrierPoint.Z = prevCarrier.Z - sag - 0.05 - 0.1;
                         ptsCarrier.Add(pt1);
                         ptsContact.Add(pt1);
-                        ptsContact.Add(_dPoint3d_1);
+                        ptsContact.Add(carrierPoint);
                     }
                     else
                     {
@@ -516,12 +510,12 @@ namespace milavan.BIMDesign.OCL
                         // drop 0.05 as well, so they stay level with the sling points.
                         if (prevType == "弹性")
                         {
-                            _dPoint3d_1.Z -= 0.05;
-                            ptsCarrier.Add(_dPoint3d_1);
+                            carrierPoint.Z -= 0.05;
+                            ptsCarrier.Add(carrierPoint);
                         }
                         else
                         {
-                            ptsCarrier.Add(_dPoint3d_1);
+                            ptsCarrier.Add(carrierPoint);
                         }
                     }
 
@@ -548,16 +542,16 @@ namespace milavan.BIMDesign.OCL
                     {
                         MSUtil.Rotate(cell3, 2,
                             DPoint3d.Zero, alignmentpoit.TangentDirection);
-                        MSUtil.Move(cell3, _dPoint3d_1);
+                        MSUtil.Move(cell3, carrierPoint);
                         lstElem.Add(cell3);
                     }
 
-                    _dPoint3d_1 = MSUtil.GetBasePointOfCellByCellName(cell3, "P0");
+                    carrierPoint = MSUtil.GetBasePointOfCellByCellName(cell3, "P0");
                     // The dropper is a 0.002 radius circle swept along the line between the two
                     // clamp base points. The clamps and the dropper are grouped into one "DX"
                     // cell.
                     Element ele = KSJApplication.CreateCircleElement1(dPoint2, 0.002, DMatrix3d.Identity, 0);
-                    Element banlineElement = KSJApplication.CreateLineElement2(dPoint2, _dPoint3d_1);
+                    Element banlineElement = KSJApplication.CreateLineElement2(dPoint2, carrierPoint);
                     Element banlineSurface = KSJApplication.SweepProfileAlongPath3(ele, banlineElement);
                     if (banlineSurface != null)
                     {

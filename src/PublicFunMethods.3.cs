@@ -39,21 +39,21 @@ namespace milavan.BIMDesign.OCL
             if (AdditionalLineSectionCodes.Count > 0)
             {
                 bool isOutAdditionalLine = true;
-                foreach (string text in AdditionalLineSectionCodes)
+                foreach (string sectionCode in AdditionalLineSectionCodes)
                 {
                     // A section code containing "PW" is built as a PW wire, any other as an outer
                     // (AF) wire.
-                    isOutAdditionalLine = !text.Contains("PW");
-                    int num = 0;
+                    isOutAdditionalLine = !sectionCode.Contains("PW");
+                    int recordCount = 0;
                     List<DPoint3d> listPointAF = new List<DPoint3d>();
                     List<DPoint3d> listPointAF2 = new List<DPoint3d>();
                     List<DPoint3d> listPointPW = new List<DPoint3d>();
                     List<DPoint3d> listPointPW2 = new List<DPoint3d>();
                     List<AdditionalLineInfo> lineInfos = new List<AdditionalLineInfo>();
                     // The counter is only incremented here; nothing below reads it.
-                    foreach (OCLAdditionalLineModelOne item in AdditionalLineModelOnes.FindAll(c => c.AnchorSectionCode == text))
+                    foreach (OCLAdditionalLineModelOne item in AdditionalLineModelOnes.FindAll(c => c.AnchorSectionCode == sectionCode))
                     {
-                        num++;
+                        recordCount++;
                         AdditionalLineInfo info = new AdditionalLineInfo();
                         if (!bStation)
                         {
@@ -86,8 +86,7 @@ namespace milavan.BIMDesign.OCL
                                 mastAndBracketModel = new MastAndBracketModel(ProjectManager.Instance.ActiveRailPointCode, oCLHardbeam.ColumnCode1);
                             }
 
-                            double dis = StationEquationTools.GetDistanceFromStationString(alignment, mastAndBracketModel.Station);
-                            info.Distance = dis;
+                            info.Distance = StationEquationTools.GetDistanceFromStationString(alignment, mastAndBracketModel.Station);
                         }
                         info.ColumnCode = item.ColumnCode;
                         lineInfos.Add(info);
@@ -96,7 +95,7 @@ namespace milavan.BIMDesign.OCL
                     // two end columns of the anchor section. The first/last/middle branches below
                     // depend on this order.
                     lineInfos.Sort((x, y) => x.Distance.CompareTo(y.Distance));
-                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线1……", alignment.Name, text), 0, lineInfos.Count);
+                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线1……", alignment.Name, sectionCode), 0, lineInfos.Count);
                     for (int i = 0; i < lineInfos.Count; i++)
                     {
                         AdditionalLineInfo item = lineInfos[i];
@@ -424,7 +423,7 @@ namespace milavan.BIMDesign.OCL
                                         // The ID joins "FJDX1-AF" with the section code.
                                         // ColumnCode carries the section code, not a column code.
                                         // Name is the type of the section's first record.
-                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-AF" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == text).AdditionallineType };
+                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-AF" + sectionCode, ColumnCode = sectionCode, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == sectionCode).AdditionallineType };
                                         iType.Attach();
                                     }
                                 }
@@ -489,7 +488,7 @@ namespace milavan.BIMDesign.OCL
                                         element.AddToModel();
                                         // The ID prefix is "FJDX1-PW" here, so AF and PW wires of
                                         // the same section can be told apart.
-                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-PW" + text, ColumnCode = text, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == text).AdditionallineType };
+                                        KSJItemType iType = new OCLProjectInfosItemType(element) { ID = "FJDX1-PW" + sectionCode, ColumnCode = sectionCode, Classification = "导线", Name = AdditionalLineModelOnes.Find(c => c.AnchorSectionCode == sectionCode).AdditionallineType };
                                         iType.Attach();
                                     }
                                 }
@@ -518,16 +517,16 @@ namespace milavan.BIMDesign.OCL
                 // that must always run.
                 if (AdditionalLineSectionCodes2.Count == 0) return;
 
-                int num = 0;
-                foreach (var text in AdditionalLineSectionCodes2)
+                int sectionCount = 0;
+                foreach (var sectionCode in AdditionalLineSectionCodes2)
                 {
-                    num++;
+                    sectionCount++;
                     List<DPoint3d> listPointControl = new List<DPoint3d>();
                     List<DPoint3d> listPointMidControl = new List<DPoint3d>();
                     List<DPoint3d> listPointAF = new List<DPoint3d>();
                     List<DPoint3d> listPointPW = new List<DPoint3d>();
                     List<AdditionalLineInfo> lineInfos = new List<AdditionalLineInfo>();
-                    foreach (OCLAdditionalLineModelTwo item in AdditionalLineModelTwos.FindAll(c => c.AnchorSectionCode == text))
+                    foreach (OCLAdditionalLineModelTwo item in AdditionalLineModelTwos.FindAll(c => c.AnchorSectionCode == sectionCode))
                     {
                         AdditionalLineInfo info = new AdditionalLineInfo();
                         // The second wire always uses the tunnel fallback, since this block runs
@@ -545,7 +544,7 @@ namespace milavan.BIMDesign.OCL
                         info.Distance = dis;
                         lineInfos.Add(info);
                     }
-                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线2……", alignment.Name, text), 0, lineInfos.Count);
+                    KSJProgressBar.StartProgressBar(string.Format("正在创建股道{0}-{1}附加导线2……", alignment.Name, sectionCode), 0, lineInfos.Count);
                     // The same distance ordering as in the first wire makes index 0 and the last
                     // index the end columns.
                     lineInfos.Sort((x, y) => x.Distance.CompareTo(y.Distance));
@@ -868,7 +867,7 @@ namespace milavan.BIMDesign.OCL
                                     // The second wire's elements get no ID, only the section code,
                                     // classification and the type name of the section's first
                                     // record.
-                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == text).AdditionallineType };
+                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = sectionCode, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == sectionCode).AdditionallineType };
                                     iType.Attach();
                                 }
                             }
@@ -902,7 +901,7 @@ namespace milavan.BIMDesign.OCL
                                 if (element != null)
                                 {
                                     element.AddToModel();
-                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = text, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == text).AdditionallineType };
+                                    KSJItemType iType = new OCLProjectInfosItemType(element) { ColumnCode = sectionCode, Classification = "导线", Name = AdditionalLineModelTwos.Find(c => c.AnchorSectionCode == sectionCode).AdditionallineType };
                                     iType.Attach();
                                 }
                             }

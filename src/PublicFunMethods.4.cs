@@ -59,29 +59,29 @@ namespace milavan.BIMDesign.OCL
 
                 #region 奇数个定位柱 奇数个定位器 奇数跨
                 //附加线的名称 取第一根PW或AF锚段所有的附加线名称
-                int nn = 0;
+                int recordCount = 0;
                 string str_FJX1Bar = string.Format("正在创建锚段{0}附加导线1……", anchorName);
                 List<DPoint3d> lsAF = new List<DPoint3d>();//AF的点
                 List<DPoint3d> lsAllAF = new List<DPoint3d>();//所有AF的匀点点
                 List<DPoint3d> lsPW = new List<DPoint3d>();//PW的点
                 List<DPoint3d> lsAllPW = new List<DPoint3d>();//所有PW的匀点点
-                List<AdditionalLineInfo> placeCount = new List<AdditionalLineInfo>();//装置集合
+                List<AdditionalLineInfo> lineInfos = new List<AdditionalLineInfo>();//装置集合
                 // The section's rows (matched on the section code, as CreateAdditionalLineTwo
                 // does; matching the column code found none). placeModels order decides which
                 // mast is first and which is last.
                 foreach (var item in placeModels.FindAll(r => r.AnchorSectionCode == anchorName))
                 {
-                    nn++;
+                    recordCount++;
                     AdditionalLineInfo info = new AdditionalLineInfo();
                     info.ColumnCode = item.ColumnCode;
-                    placeCount.Add(info);
+                    lineInfos.Add(info);
                 }
-                KSJProgressBar.StartProgressBar(str_FJX1Bar, 0, placeCount.Count);
+                KSJProgressBar.StartProgressBar(str_FJX1Bar, 0, lineInfos.Count);
                 // Each mast contributes points according to its position in the section: the
                 // first, the last or a middle one.
-                for (int i = 0; i < placeCount.Count; i++)
+                for (int i = 0; i < lineInfos.Count; i++)
                 {
-                    AdditionalLineInfo newinfo = placeCount[i];
+                    AdditionalLineInfo newinfo = lineInfos[i];
                     List<SharedCellElement> lsElementGroup = new List<SharedCellElement>();
                     foreach (var item in oclProjectInfosItems)
                     {
@@ -204,7 +204,7 @@ namespace milavan.BIMDesign.OCL
                                     }
                                 }
                             }
-                            else if (i == placeCount.Count - 1)
+                            else if (i == lineInfos.Count - 1)
                             {
                                 //附加导线的起始点和结束点 需要另外走
                                 if (standardmodel.ColumnCode == newinfo.ColumnCode || standardHardbeamModel.ColumnCode == newinfo.ColumnCode)
@@ -320,7 +320,7 @@ namespace milavan.BIMDesign.OCL
                         }
                     }
                     // The progress bar is updated once for every mast, including skipped ones, so
-                    // its count matches placeCount.Count.
+                    // its count matches lineInfos.Count.
                     KSJProgressBar.UpdateProgressBar(i, newinfo.ColumnCode);
                 }
                 if (bAF)

@@ -70,7 +70,7 @@ namespace milavan.BIMDesign.OCL
                     milavan.BIMDesign.Model.MastAndBracketModel mastAndBracketModel = new milavan.BIMDesign.Model.MastAndBracketModel(UI.ProjectManager.Instance.ActiveRailPointCode, info.ColumnCode);
                     milavan.BIMDesign.Model.TunnelMastAndBracketModel model = new milavan.BIMDesign.Model.TunnelMastAndBracketModel();
                     milavan.BIMDesign.Model.HardbeamMastAndBracketModel hardbeamModel = new milavan.BIMDesign.Model.HardbeamMastAndBracketModel();
-                    string strCellNameAF = string.Empty;
+                    string filePath = string.Empty;
                     // A ColumnCode mismatch means no record of that kind was found for the column.
                     // The lookup then falls back from the mast model to the tunnel model, then to
                     // the hardbeam model.
@@ -80,22 +80,22 @@ namespace milavan.BIMDesign.OCL
                         if (model.ColumnCode != info.ColumnCode)
                         {
                             hardbeamModel = new milavan.BIMDesign.Model.HardbeamMastAndBracketModel(UI.ProjectManager.Instance.ActiveRailPointCode, info.ColumnCode);
-                            strCellNameAF = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + hardbeamModel.AdditionalLine1Type;
+                            filePath = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + hardbeamModel.AdditionalLine1Type;
                         }
                         else
                         {
-                            strCellNameAF = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + model.AdditionalLine2Type;
+                            filePath = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + model.AdditionalLine2Type;
                         }
                     }
                     else
                     {
-                        strCellNameAF = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + mastAndBracketModel.AdditionalLine2Type;
+                        filePath = Core.EBDSystem.Instance.DgnlibTempaltePath + "\\" + mastAndBracketModel.AdditionalLine2Type;
                     }
 
                     string strAdditionalLine2Name = string.Empty;
                     // Only the file name is compared with CellName when searching the column's
                     // cells.
-                    strAdditionalLine2Name = System.IO.Path.GetFileName(strCellNameAF);
+                    strAdditionalLine2Name = System.IO.Path.GetFileName(filePath);
 
                     // Mast and hardbeam columns feed the feeder line. Tunnel columns fall through
                     // to the additional wire branch.
@@ -343,7 +343,7 @@ namespace milavan.BIMDesign.OCL
                 if (MathUtility.DoubleEqual(point1.Distance(DPoint3d.Zero), 0, 0.001)) continue;
                 var point2 = archorPoints1[i + 1];
                 var distance = point1.Distance(point2);
-                var dis = distance / decompositionNumber;
+                var step = distance / decompositionNumber;
                 var vector = point2 - point1;
                 vector.NormalizeInPlace();
 
@@ -353,7 +353,7 @@ namespace milavan.BIMDesign.OCL
                 for (int j = 1; j <= decompositionNumber; j++)
                 {
                     if (j == decompositionNumber && i == archorPoints1.Count - 2) break;
-                    var newPoint = DPoint3d.Add(point1, vector, j * dis);
+                    var newPoint = DPoint3d.Add(point1, vector, j * step);
                     // Z is reset to the start height because GetCableInfos already returns the
                     // H1-to-H2 height change, so taking Z from the direction vector as well would
                     // count that change twice.
@@ -361,7 +361,7 @@ namespace milavan.BIMDesign.OCL
 
                     // The distance passed is along the 3D chord from point1, not the horizontal
                     // distance named in the formula's parameter.
-                    var sag = GetCableInfos(j * dis, distance, point1.Z, point2.Z, LineType.Feedback);
+                    var sag = GetCableInfos(j * step, distance, point1.Z, point2.Z, LineType.Feedback);
                     newPoint.Z -= sag;
 
                     lstArchorPoints1.Add(newPoint);

@@ -37,8 +37,7 @@ namespace milavan.BIMDesign.OCL
         {
             get
             {
-                string keyIn = COMMAND_STRING;
-                return keyIn;
+                return COMMAND_STRING;
             }
         }
 
@@ -453,23 +452,23 @@ namespace milavan.BIMDesign.OCL
                                             // it is made even. Example: 1230 m gives 24; with
                                             // differing tips that becomes 25, so tempdistance =
                                             // 49.2 m.
-                                            Int32 intTemp = (Int32)(kuajDistance / 50);
-                                            Int32 flag = intTemp;
-                                            if (intTemp % 2 == 0 && anchorTip1 != anchorTip2)
+                                            Int32 spanCount = (Int32)(kuajDistance / 50);
+                                            Int32 rawSpanCount = spanCount;
+                                            if (spanCount % 2 == 0 && anchorTip1 != anchorTip2)
                                             {
-                                                intTemp += 1;
+                                                spanCount += 1;
                                             }
                                             // Tests the count from before the odd adjustment
-                                            // (flag), so at most one of the two increments applies
-                                            // to a section.
-                                            if (flag % 2 == 1 && anchorTip1 == anchorTip2)
+                                            // (rawSpanCount), so at most one of the two
+                                            // increments applies to a section.
+                                            if (rawSpanCount % 2 == 1 && anchorTip1 == anchorTip2)
                                             {
-                                                intTemp += 1;
+                                                spanCount += 1;
                                             }
-                                            // tempdistance is zero or infinite if intTemp is 0.
+                                            // tempdistance is zero or infinite if spanCount is 0.
                                             // That happens when the section is under 50 m and no
                                             // increment applies.
-                                            Double tempdistance = kuajDistance / intTemp;
+                                            Double tempdistance = kuajDistance / spanCount;
 
                                             Double beginpostion = startDistance;
                                             Int32 i = -1;
@@ -484,7 +483,6 @@ namespace milavan.BIMDesign.OCL
                                                 position += 2;
                                                 i++;
 
-                                                Double __CX = 0;
                                                 if (!data["顺序"].ToString().Contains(".2"))
                                                 {
                                                     // Each mast is one span on from the previous one
@@ -764,10 +762,10 @@ namespace milavan.BIMDesign.OCL
                                                         // Tunnel rows marked ".2" share the previous mast
                                                         // position, so their station is moved 2 m further
                                                         // along to keep the two apart.
-                                                        double __CX1 = beginpostion;
+                                                        double stationDistance = beginpostion;
                                                         if (data["顺序"].ToString().Contains(".2"))
                                                         {
-                                                            __CX1 += 2;
+                                                            stationDistance += 2;
                                                         }
 
                                                         DB.ocl_tunnel_mast_bracket bracket = new DB.ocl_tunnel_mast_bracket();
@@ -776,7 +774,7 @@ namespace milavan.BIMDesign.OCL
 
                                                         bracket.route_code = routeModel.Route.route_code;
                                                         bracket.rail_point_code = model.RailPointCode;
-                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, __CX1);
+                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, stationDistance);
                                                         bracket.corresponding_route = routName;
                                                         if (isLeft)
                                                         {
@@ -891,9 +889,9 @@ namespace milavan.BIMDesign.OCL
                                             }
 
                                             // Intermediate masts fill the spans left after both
-                                            // joints. If the joint tables together have intTemp
+                                            // joints. If the joint tables together have spanCount
                                             // rows or more, the loop body never runs.
-                                            for (int y = 0; y < intTemp - startCount - endCount; y++)
+                                            for (int y = 0; y < spanCount - startCount - endCount; y++)
                                             {
                                                 position += 2;
                                                 i++;
@@ -1225,10 +1223,10 @@ namespace milavan.BIMDesign.OCL
                                                 {
                                                     if (InTunnel(alignment, beginpostion, tunnelModels))
                                                     {
-                                                        double __CX1 = beginpostion;
+                                                        double stationDistance = beginpostion;
                                                         if (data["顺序"].ToString().Contains(".2"))
                                                         {
-                                                            __CX1 += 2;
+                                                            stationDistance += 2;
                                                         }
 
 
@@ -1238,7 +1236,7 @@ namespace milavan.BIMDesign.OCL
 
                                                         bracket.route_code = routeModel.Route.route_code;
                                                         bracket.rail_point_code = model.RailPointCode;
-                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, __CX1);
+                                                        bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, stationDistance);
                                                         bracket.corresponding_route = routName;
                                                         if (isLeft)
                                                         {
@@ -1376,17 +1374,17 @@ namespace milavan.BIMDesign.OCL
                                         // 49.2 m give 147.6 m, which is removed from the length
                                         // and added to the start.
                                         Double kuajDistance = endDistance - startDistance - armLength;
-                                        Int32 intTemp = (Int32)(kuajDistance / 50);
-                                        Int32 flag = intTemp;
-                                        if (intTemp % 2 == 0 && anchorTip1 != anchorTip2)
+                                        Int32 spanCount = (Int32)(kuajDistance / 50);
+                                        Int32 rawSpanCount = spanCount;
+                                        if (spanCount % 2 == 0 && anchorTip1 != anchorTip2)
                                         {
-                                            intTemp += 1;
+                                            spanCount += 1;
                                         }
-                                        if (flag % 2 == 1 && anchorTip1 == anchorTip2)
+                                        if (rawSpanCount % 2 == 1 && anchorTip1 == anchorTip2)
                                         {
-                                            intTemp += 1;
+                                            spanCount += 1;
                                         }
-                                        Double tempdistance = kuajDistance / intTemp;
+                                        Double tempdistance = kuajDistance / spanCount;
                                         // Starts past the previous end joint by the same armLength
                                         // that was subtracted from the length, so the two stay
                                         // consistent.
@@ -1406,7 +1404,7 @@ namespace milavan.BIMDesign.OCL
                                         // Only the intermediate masts and then the end-joint rows
                                         // are placed. A count at or below endCount places no
                                         // intermediate masts.
-                                        for (int y = 0; y < intTemp - endCount; y++)
+                                        for (int y = 0; y < spanCount - endCount; y++)
                                         {
                                             position += 2;
                                             i++;
@@ -1788,10 +1786,10 @@ namespace milavan.BIMDesign.OCL
                                             {
                                                 if (InTunnel(alignment, beginpostion, tunnelModels))
                                                 {
-                                                    double __CX1 = beginpostion;
+                                                    double stationDistance = beginpostion;
                                                     if (data["顺序"].ToString().Contains(".2"))
                                                     {
-                                                        __CX1 += 2;
+                                                        stationDistance += 2;
                                                     }
 
 
@@ -1801,7 +1799,7 @@ namespace milavan.BIMDesign.OCL
 
                                                     bracket.route_code = routeModel.Route.route_code;
                                                     bracket.rail_point_code = model.RailPointCode;
-                                                    bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, __CX1);
+                                                    bracket.station = KSJ.SDK.CivilCorridor.StationEquationTools.GetStationStringFromDistance(alignment, stationDistance);
                                                     bracket.corresponding_route = routName;
                                                     if (isLeft)
                                                     {
@@ -1995,9 +1993,9 @@ namespace milavan.BIMDesign.OCL
             bool result = false;
             foreach (var item in tunnelModels)
             {
-                Double tempCx = KSJ.SDK.CivilCorridor.StationEquationTools.GetDistanceFromStationString(alignment, item.StartStation);
-                Double tempCx1 = KSJ.SDK.CivilCorridor.StationEquationTools.GetDistanceFromStationString(alignment, item.EndStation);
-                if (tempCx < distance && distance < tempCx1)
+                Double tunnelStart = KSJ.SDK.CivilCorridor.StationEquationTools.GetDistanceFromStationString(alignment, item.StartStation);
+                Double tunnelEnd = KSJ.SDK.CivilCorridor.StationEquationTools.GetDistanceFromStationString(alignment, item.EndStation);
+                if (tunnelStart < distance && distance < tunnelEnd)
                 {
                     result = true;
                     return result;
@@ -2014,7 +2012,7 @@ namespace milavan.BIMDesign.OCL
         private int GetRoutePosition(Double distance, List<route_block> bmRouteJDs, bool isLeft = true)
         {
             // Stays 0 for any other block type or direction.
-            Int32 flag = 0;
+            Int32 routePosition = 0;
             Double distance1 = 0;
             Double distance2 = 0;
 
@@ -2034,28 +2032,28 @@ namespace milavan.BIMDesign.OCL
                         {
                             if (isLeft)
                             {
-                                flag = 2;
+                                routePosition = 2;
                             }
                             else
                             {
-                                flag = 1;
+                                routePosition = 1;
                             }
                         }
                         if (bmRouteJDs[i].block_direction == "r")
                         {
                             if (isLeft)
                             {
-                                flag = 1;
+                                routePosition = 1;
                             }
                             else
                             {
-                                flag = 2;
+                                routePosition = 2;
                             }
                         }
                     }
                 }
             }
-            return flag;
+            return routePosition;
         }
 
         #region 数据获取与保存
