@@ -276,10 +276,10 @@ namespace milavan.BIMDesign.OCL
                 {
                     // Tilts both seats by the mast slope atan(Xl·0.001) before moving them to
                     // their heights.
-                    MSUtil.Rotate(eleCellUpper, 1, DPoint3d.Zero, Math.Atan(sInfoModel.Xl * dRatio));
+                    MSUtil.Rotate(eleCellUpper, RotateType.Y, DPoint3d.Zero, Math.Atan(sInfoModel.Xl * dRatio));
                     MSUtil.Move(eleCellUpper, end_upload);
 
-                    MSUtil.Rotate(eleCellDown, 1, DPoint3d.Zero, Math.Atan(sInfoModel.Xl * dRatio));
+                    MSUtil.Rotate(eleCellDown, RotateType.Y, DPoint3d.Zero, Math.Atan(sInfoModel.Xl * dRatio));
                     MSUtil.Move(eleCellDown, end_down);
                 }
 
@@ -349,12 +349,12 @@ namespace milavan.BIMDesign.OCL
 
                 // All upper-arm parts turn together about the upper seat point. Dimension
                 // endpoints are read only after this so they follow the turned arm.
-                MSUtil.Rotate(eleCellInsulator, 1, point_upload, -wbRadian);
-                MSUtil.Rotate(ele_tem1, 1, point_upload, -wbRadian);
-                MSUtil.Rotate(eleCellxdsdwzczj, 1, point_upload, -wbRadian);
-                MSUtil.Rotate(eleCellzcbzdt, 1, point_upload, -wbRadian);
-                MSUtil.Rotate(eleCellclsz, 1, point_upload, -wbRadian);
-                MSUtil.Rotate(eleCellgm70, 1, point_upload, -wbRadian);
+                MSUtil.Rotate(eleCellInsulator, RotateType.Y, point_upload, -wbRadian);
+                MSUtil.Rotate(ele_tem1, RotateType.Y, point_upload, -wbRadian);
+                MSUtil.Rotate(eleCellxdsdwzczj, RotateType.Y, point_upload, -wbRadian);
+                MSUtil.Rotate(eleCellzcbzdt, RotateType.Y, point_upload, -wbRadian);
+                MSUtil.Rotate(eleCellclsz, RotateType.Y, point_upload, -wbRadian);
+                MSUtil.Rotate(eleCellgm70, RotateType.Y, point_upload, -wbRadian);
 
                 elements1.Add(eleCellInsulator);
                 elements1.Add(ele_tem1);
@@ -422,7 +422,7 @@ namespace milavan.BIMDesign.OCL
 
                 //悬吊式定位支撑线夹
                 Element eleCellxdsdwzczj3 = KSJCell.CreateCellFromLib(preconfiguration_Arc.cantilever_support_clip_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);
-                MSUtil.Rotate(eleCellxdsdwzczj3, 0, DPoint3d.Zero, Math.PI);
+                MSUtil.Rotate(eleCellxdsdwzczj3, RotateType.X, DPoint3d.Zero, Math.PI);
                 MSUtil.Move(eleCellxdsdwzczj3, DPoint3d.Add(point_Insulator1, DVector3d.UnitX, X5));
 
                 //线夹
@@ -433,7 +433,7 @@ namespace milavan.BIMDesign.OCL
 
                 //支撑板转动头
                 Element eleCellzcbzdt2 = KSJCell.CreateCellFromLib(preconfiguration_Arc.bushing_seat_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);
-                MSUtil.Rotate(eleCellzcbzdt2, 0, DPoint3d.Zero, Math.PI);
+                MSUtil.Rotate(eleCellzcbzdt2, RotateType.X, DPoint3d.Zero, Math.PI);
                 MSUtil.Move(eleCellzcbzdt2, DPoint3d.Add(point_Insulator1, DVector3d.UnitX, X7));
 
                 Element eleCellDZ1 = KSJCell.CreateCellFromLib("DZ1", DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);
@@ -458,16 +458,16 @@ namespace milavan.BIMDesign.OCL
                 cblRadian = cblAngle;
 
 
-                MSUtil.Rotate(eleCellzcbzdt2, 1, point_download, -cblRadian);
-                MSUtil.Rotate(eleCellInsulator1, 1, point_download, -cblRadian);
-                MSUtil.Rotate(ele_tem2, 1, point_download, -cblRadian);
-                MSUtil.Rotate(eleCellxdsdwzczj3, 1, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellzcbzdt2, RotateType.Y, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellInsulator1, RotateType.Y, point_download, -cblRadian);
+                MSUtil.Rotate(ele_tem2, RotateType.Y, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellxdsdwzczj3, RotateType.Y, point_download, -cblRadian);
                 if (Math.Abs(X6) > 0.001)
                 {
-                    MSUtil.Rotate(eleCelldwzczj3, 1, point_download, -cblRadian);
+                    MSUtil.Rotate(eleCelldwzczj3, RotateType.Y, point_download, -cblRadian);
                 }
-                MSUtil.Rotate(eleCellgm701, 1, point_download, -cblRadian);
-                MSUtil.Rotate(eleCellDZ1, 1, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellgm701, RotateType.Y, point_download, -cblRadian);
+                MSUtil.Rotate(eleCellDZ1, RotateType.Y, point_download, -cblRadian);
 
                 elements1.Add(eleCellzcbzdt2);
                 elements1.Add(eleCellInsulator1);
@@ -556,18 +556,18 @@ namespace milavan.BIMDesign.OCL
                 //上下臂之间的套管耳连接管
                 DPoint3d point_tgr = MSUtil.GetBasePointOfCellByCellName(eleCellxdsdwzczj, "P0");
                 MSUtil.Move(eleCelltgr, point_tgr);
-                MSUtil.Rotate(eleCelltgr, 1, point_tgr, -wbAngle);
+                MSUtil.Rotate(eleCelltgr, RotateType.Y, point_tgr, -wbAngle);
                 DPoint3d point_tgr2 = MSUtil.GetBasePointOfCellByCellName(eleCellxdsdwzczj3, "P0");
                 DVector3d v_tgr = point_tgr - point_tgr2;
                 v_tgr.NormalizeInPlace();
                 MSUtil.Move(eleCelltgr2, point_tgr2);
                 // The lower sleeve ear is first flipped to face back along the lower arm, then
                 // both ears are turned to meet the connecting tube direction v_tgr.
-                MSUtil.Rotate(eleCelltgr2, 1, point_tgr2, Math.PI - cblAngle);
+                MSUtil.Rotate(eleCelltgr2, RotateType.Y, point_tgr2, Math.PI - cblAngle);
                 Angle angleTgr = v_tgr.AngleTo(DVector3d.UnitX);
                 double angleRadian_tgr = angleTgr.Radians;
-                MSUtil.Rotate(eleCelltgr, 1, point_tgr, Math.PI / 2 - angleRadian_tgr + wbAngle);
-                MSUtil.Rotate(eleCelltgr2, 1, point_tgr2, -(angleRadian_tgr - cblAngle - Math.PI / 2));
+                MSUtil.Rotate(eleCelltgr, RotateType.Y, point_tgr, Math.PI / 2 - angleRadian_tgr + wbAngle);
+                MSUtil.Rotate(eleCelltgr2, RotateType.Y, point_tgr2, -(angleRadian_tgr - cblAngle - Math.PI / 2));
                 DPoint3d point_tgrStart = MSUtil.GetBasePointOfCellByCellName(eleCelltgr, "P0");
                 DPoint3d point_tgrEnd = MSUtil.GetBasePointOfCellByCellName(eleCelltgr2, "P0");
                 // The profile frame uses the tube direction as its third column so the 21
@@ -601,11 +601,11 @@ namespace milavan.BIMDesign.OCL
                 Element eleCellDZ12 = KSJCell.CreateCellFromLib(preconfiguration_Arc.positioner_seat_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);              
                 DPoint3d basePointDZ2 = DPoint3d.Add(point_Insulator3, DVector3d.UnitX, X9);
                 MSUtil.Move(eleCellDZ12, basePointDZ2);
-                // For "正" masts the positioner seat is flipped about the Z axis (axis 2), and beta
+                // For "正" masts the positioner seat is flipped about the Z axis, and beta
                 // changes sign below. The locator and stay-wire parts depend on both.
                 if (preconfiguration_Arc.positive_or_negative == "正")
                 {
-                    MSUtil.Rotate(eleCellDZ12, 2, basePointDZ2, Math.PI);
+                    MSUtil.Rotate(eleCellDZ12, RotateType.Z, basePointDZ2, Math.PI);
                 }
 
                 Element eleCellDZ14 = KSJCell.CreateCellFromLib(preconfiguration_Arc.windproof_stay_wire_locating_ring_type, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, templateFile);          
@@ -630,23 +630,23 @@ namespace milavan.BIMDesign.OCL
 
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCellDZ15, 2, basePointDZ5, Math.PI);
+                        MSUtil.Rotate(eleCellDZ15, RotateType.Z, basePointDZ5, Math.PI);
                     }
 
-                    MSUtil.Rotate(eleCellDZ15, 1, point_DZ1, betaRadian);
+                    MSUtil.Rotate(eleCellDZ15, RotateType.Y, point_DZ1, betaRadian);
 
                     elements1.Add(eleCellDZ15);
                 }
 
                 // The positioning-tube parts turn by beta about the DZ1 point, after the sign
                 // adjustment above.
-                MSUtil.Rotate(eleCellzde, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(ele_tem4, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(eleCellxdsdwzczj6, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(eleCellDZ12, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(eleCellgm55, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(eleCelldwg, 1, point_DZ1, betaRadian);
-                MSUtil.Rotate(eleCellDZ14, 1, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCellzde, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(ele_tem4, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCellxdsdwzczj6, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCellDZ12, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCellgm55, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCelldwg, RotateType.Y, point_DZ1, betaRadian);
+                MSUtil.Rotate(eleCellDZ14, RotateType.Y, point_DZ1, betaRadian);
 
                 elements1.Add(eleCellzde);
                 elements1.Add(ele_tem4);
@@ -752,18 +752,18 @@ namespace milavan.BIMDesign.OCL
 
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCellDZ16, 2, basePointDZ7, Math.PI);
+                        MSUtil.Rotate(eleCellDZ16, RotateType.Z, basePointDZ7, Math.PI);
                     }
 
                     if (preconfiguration_Arc.positive_or_negative == "正")
                     {
                         // Alpha is in degrees. Its sign follows positive_or_negative so the
                         // locator tilts away from the mast on either side.
-                        MSUtil.Rotate(eleCellDZ16, 1, eleCellDZ13Point, Math.PI * pInfoModel.Alpha / 180);
+                        MSUtil.Rotate(eleCellDZ16, RotateType.Y, eleCellDZ13Point, Math.PI * pInfoModel.Alpha / 180);
                     }
                     else
                     {
-                        MSUtil.Rotate(eleCellDZ16, 1, eleCellDZ13Point, -Math.PI * pInfoModel.Alpha / 180);
+                        MSUtil.Rotate(eleCellDZ16, RotateType.Y, eleCellDZ13Point, -Math.PI * pInfoModel.Alpha / 180);
                     }
 
                     if (eleCellDZ14 != null)
@@ -774,7 +774,7 @@ namespace milavan.BIMDesign.OCL
 
                         if (preconfiguration_Arc.positive_or_negative == "正")
                         {
-                            MSUtil.Rotate(eleCellFF, 2, point_PF, Math.PI);
+                            MSUtil.Rotate(eleCellFF, RotateType.Z, point_PF, Math.PI);
                         }
                         elements1.Add(eleCellFF);
 
@@ -784,7 +784,7 @@ namespace milavan.BIMDesign.OCL
 
                         if (preconfiguration_Arc.positive_or_negative == "正")
                         {
-                            MSUtil.Rotate(eleCellFF1, 2, point_PF1, Math.PI);
+                            MSUtil.Rotate(eleCellFF1, RotateType.Z, point_PF1, Math.PI);
                         }
                         elements1.Add(eleCellFF1);
 
@@ -798,11 +798,11 @@ namespace milavan.BIMDesign.OCL
 
                         if (preconfiguration_Arc.positive_or_negative == "反")
                         {
-                            MSUtil.Rotate(eleCellFF, 1, point_PF, angleRadian_F);
+                            MSUtil.Rotate(eleCellFF, RotateType.Y, point_PF, angleRadian_F);
                         }
                         else
                         {
-                            MSUtil.Rotate(eleCellFF, 1, point_PF, angleRadian_F);
+                            MSUtil.Rotate(eleCellFF, RotateType.Y, point_PF, angleRadian_F);
                         }
 
                         v_down_leave = point_PF - point_PF1;
@@ -813,11 +813,11 @@ namespace milavan.BIMDesign.OCL
 
                         if (preconfiguration_Arc.positive_or_negative == "反")
                         {
-                            MSUtil.Rotate(eleCellFF1, 1, point_PF1, angleRadian_F);
+                            MSUtil.Rotate(eleCellFF1, RotateType.Y, point_PF1, angleRadian_F);
                         }
                         else
                         {
-                            MSUtil.Rotate(eleCellFF1, 1, point_PF1, angleRadian_F);
+                            MSUtil.Rotate(eleCellFF1, RotateType.Y, point_PF1, angleRadian_F);
                         }
 
                         point_PF = MSUtil.GetBasePointOfCellByCellName(eleCellFF, "P0");
@@ -846,7 +846,7 @@ namespace milavan.BIMDesign.OCL
                     MSUtil.Move(eleCelltgr3, point_tgr3);
                     DPoint3d point_tgr4 = MSUtil.GetBasePointOfCellByCellName(eleCellxdsdwzczj6, "P0");
                     MSUtil.Move(eleCelltgr4, point_tgr4);
-                    MSUtil.Rotate(eleCelltgr4, 1, point_tgr4, Math.PI);
+                    MSUtil.Rotate(eleCelltgr4, RotateType.Y, point_tgr4, Math.PI);
                     DVector3d v_tgr3 = point_tgr4 - point_tgr3;
                     // This guide line is added to the model directly, not to the assembly cell.
                     KSJApplication.CreateLineElement2(point_tgr3, point_tgr4).AddToModel();
@@ -855,11 +855,11 @@ namespace milavan.BIMDesign.OCL
                     double angleRadian_tgr3 = angleTgr3.Radians;
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCelltgr3, 1, point_tgr3, -angleRadian_tgr3);
+                        MSUtil.Rotate(eleCelltgr3, RotateType.Y, point_tgr3, -angleRadian_tgr3);
                     }
                     else
                     {
-                        MSUtil.Rotate(eleCelltgr3, 1, point_tgr3, -angleRadian_tgr3);
+                        MSUtil.Rotate(eleCelltgr3, RotateType.Y, point_tgr3, -angleRadian_tgr3);
                     }
 
                     v_tgr3 = point_tgr3 - point_tgr4;
@@ -867,11 +867,11 @@ namespace milavan.BIMDesign.OCL
                     angleRadian_tgr3 = angleTgr3.Radians;
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCelltgr4, 1, point_tgr4, -angleRadian_tgr3);
+                        MSUtil.Rotate(eleCelltgr4, RotateType.Y, point_tgr4, -angleRadian_tgr3);
                     }
                     else
                     {
-                        MSUtil.Rotate(eleCelltgr4, 1, point_tgr4, -angleRadian_tgr3);
+                        MSUtil.Rotate(eleCelltgr4, RotateType.Y, point_tgr4, -angleRadian_tgr3);
                     }
 
                     DPoint3d point_tgr3Start = MSUtil.GetBasePointOfCellByCellName(eleCelltgr3, "P0");
@@ -892,10 +892,10 @@ namespace milavan.BIMDesign.OCL
                     Element eleCellxxh2 = KSJCell.CreateCellFromLib(heartRingType, DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), false, templateFile);
                     DPoint3d point_xxh1 = MSUtil.GetBasePointOfCellByCellName(eleCelldwg, "P0");
                     MSUtil.Move(eleCellxxh1, point_xxh1);
-                    MSUtil.Rotate(eleCellxxh1, 1, point_xxh1, Math.PI / 2);
+                    MSUtil.Rotate(eleCellxxh1, RotateType.Y, point_xxh1, Math.PI / 2);
                     DPoint3d point_xxh2 = MSUtil.GetBasePointOfCellByCellName(eleCellclsz, "P0");
                     MSUtil.Move(eleCellxxh2, point_xxh2);
-                    MSUtil.Rotate(eleCellxxh2, 1, point_xxh2, -Math.PI / 2);
+                    MSUtil.Rotate(eleCellxxh2, RotateType.Y, point_xxh2, -Math.PI / 2);
 
                     DVector3d v_xxh = point_xxh1 - point_xxh2;
                     v_xxh.NormalizeInPlace();
@@ -903,11 +903,11 @@ namespace milavan.BIMDesign.OCL
                     double angleRadian_xxh = angleXxh.Radians;
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCellxxh2, 1, point_xxh2, -angleRadian_xxh);
+                        MSUtil.Rotate(eleCellxxh2, RotateType.Y, point_xxh2, -angleRadian_xxh);
                     }
                     else
                     {
-                        MSUtil.Rotate(eleCellxxh2, 1, point_xxh2, angleRadian_xxh);
+                        MSUtil.Rotate(eleCellxxh2, RotateType.Y, point_xxh2, angleRadian_xxh);
                     }
 
                     v_xxh = point_xxh2 - point_xxh1;
@@ -916,11 +916,11 @@ namespace milavan.BIMDesign.OCL
                     angleRadian_xxh = angleXxh.Radians;
                     if (preconfiguration_Arc.positive_or_negative == "反")
                     {
-                        MSUtil.Rotate(eleCellxxh1, 1, point_xxh1, -angleRadian_xxh);
+                        MSUtil.Rotate(eleCellxxh1, RotateType.Y, point_xxh1, -angleRadian_xxh);
                     }
                     else
                     {
-                        MSUtil.Rotate(eleCellxxh1, 1, point_xxh1, angleRadian_xxh);
+                        MSUtil.Rotate(eleCellxxh1, RotateType.Y, point_xxh1, angleRadian_xxh);
                     }
 
                     point_xxh1 = MSUtil.GetBasePointOfCellByCellName(eleCellxxh1, "P0");
@@ -979,9 +979,9 @@ namespace milavan.BIMDesign.OCL
                 {
                     //放到空间位置
                     DPoint3d point = new DPoint3d(column_num * 50, 0, 0);
-                    // The assembly is stood upright by −90° about Z (axis 2). The drawing loop
+                    // The assembly is stood upright by −90° about Z. The drawing loop
                     // turns it back by +90° while producing views, then restores it.
-                    MSUtil.Rotate(templateelement, 2, DPoint3d.Zero, -Math.PI / 2);
+                    MSUtil.Rotate(templateelement, RotateType.Z, DPoint3d.Zero, -Math.PI / 2);
                     MSUtil.Move(templateelement, point);
 
                     templateelement.AddToModel();
@@ -1045,9 +1045,9 @@ namespace milavan.BIMDesign.OCL
             //添加视图
             for (int i = 0; i < elements.Count; i++)
             {
-                MSUtil.Rotate(elements[i], 2, new DPoint3d(), Math.PI / 2);
+                MSUtil.Rotate(elements[i], RotateType.Z, new DPoint3d(), Math.PI / 2);
                 OutDrawing(elements[i], lstLstDim[i].First().ColumnCode, lstLstDim[i], lstSceneInfos, lstPreconfigurationInfos,navfileobject.GetFullPath());
-                MSUtil.Rotate(elements[i], 2, new DPoint3d(), -Math.PI / 2);
+                MSUtil.Rotate(elements[i], RotateType.Z, new DPoint3d(), -Math.PI / 2);
             }
 
 
@@ -1424,7 +1424,7 @@ namespace milavan.BIMDesign.OCL
 
                             if (element != null)
                             {
-                                MSUtil.Rotate(element, 2, DPoint3d.Zero, 0);
+                                MSUtil.Rotate(element, RotateType.Z, DPoint3d.Zero, 0);
                                 MSUtil.Move(element, p2);
                                 element.AddToModel();
                             }
@@ -1437,7 +1437,7 @@ namespace milavan.BIMDesign.OCL
 
                             if (element1 != null)
                             {
-                                MSUtil.Rotate(element1, 2, DPoint3d.Zero, 0);
+                                MSUtil.Rotate(element1, RotateType.Z, DPoint3d.Zero, 0);
                                 MSUtil.Move(element1, p3);
                                 element1.AddToModel();
 
@@ -1493,7 +1493,7 @@ namespace milavan.BIMDesign.OCL
                     Element downelement1 = KSJCell.CreateCellFromLib("弹性吊索线夹", DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, cablecellFile);
                     if (downelement1 != null)
                     {
-                        MSUtil.Rotate(downelement1, 2, DPoint3d.Zero, 0);
+                        MSUtil.Rotate(downelement1, RotateType.Z, DPoint3d.Zero, 0);
                         MSUtil.Move(downelement1, elasticPoints[n]);
                         downelement1.AddToModel();
                     }
@@ -1502,7 +1502,7 @@ namespace milavan.BIMDesign.OCL
                     Element downelement2 = KSJCell.CreateCellFromLib("弹性吊索线夹", DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, cablecellFile);
                     if (downelement2 != null)
                     {
-                        MSUtil.Rotate(downelement2, 2, DPoint3d.Zero, 0);
+                        MSUtil.Rotate(downelement2, RotateType.Z, DPoint3d.Zero, 0);
                         MSUtil.Move(downelement2, elasticPoints[n + 3]);
                         downelement2.AddToModel();
                     }
@@ -1626,7 +1626,7 @@ namespace milavan.BIMDesign.OCL
             // A quarter turn about X lays the upright XZ plane of the assembly onto the sheet.
             foreach (Element part in parts)
             {
-                MSUtil.Rotate(part, 0, DPoint3d.Zero, -Math.PI / 2);
+                MSUtil.Rotate(part, RotateType.X, DPoint3d.Zero, -Math.PI / 2);
                 part.AddToModel();
             }
             KSJView.MakeThreeDViewActive();

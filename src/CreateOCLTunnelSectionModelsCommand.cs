@@ -337,9 +337,9 @@ namespace milavan.BIMDesign.OCL
 
                             if (ele != null)
                             {
-                                // Rotation axis 2 is passed to every Rotate call, and the same
+                                // The Z axis is passed to every Rotate call, and the same
                                 // value is used when aligning to the track below.
-                                MSUtil.Rotate(ele, 2, DPoint3d.Zero, -Math.PI / 2);
+                                MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, -Math.PI / 2);
                                 MSUtil.Move(ele, new DPoint3d(-0.92, 0, 9.75));
                                 var catener = new OCLProjectInfosItemType(ele) { ColumnCode = now, Classification = "附加线肩架", Name = cellName, ID = "FJDX1-" + now, Station = inof.Station };
                                 catener.Attach();
@@ -366,12 +366,12 @@ namespace milavan.BIMDesign.OCL
                                 // different rotation and offset from other bracket cells.
                                 if (cellName.Contains("吊柱"))
                                 {
-                                    MSUtil.Rotate(ele, 2, DPoint3d.Zero, 3 * Math.PI / 2);
+                                    MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, 3 * Math.PI / 2);
                                     MSUtil.Move(ele, new DPoint3d(-0.3, 0, 9.45));
                                 }
                                 else
                                 {
-                                    MSUtil.Rotate(ele, 2, DPoint3d.Zero, Math.PI / 2);
+                                    MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, Math.PI / 2);
                                     MSUtil.Move(ele, new DPoint3d(0, 0, 9.8));
                                 }
                                 var catener = new OCLProjectInfosItemType(ele) { ColumnCode = now, Classification = "附加线肩架", Name = cellName, ID = "FJDX2-" + now, Station = inof.Station };
@@ -405,7 +405,7 @@ namespace milavan.BIMDesign.OCL
                                     // throws and the whole command aborts.
                                     if(inof.AnchorDirection.Equals("起锚"))
                                     {
-                                        MSUtil.Rotate(ele, 2, DPoint3d.Zero, Math.PI / 2);
+                                        MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, Math.PI / 2);
                                     }
                                     else
                                     {
@@ -413,19 +413,19 @@ namespace milavan.BIMDesign.OCL
                                         // reassignment is needed. Later moves and the list entry
                                         // must use the mirrored copy.
                                         ele = KSJElementHelper.PlanElementMirror(ele, new DPoint3d() { X = 0, Y = 0, Z = 0 },new DPoint3d() { X = 0, Y = -9, Z = 0 }, true);
-                                        MSUtil.Rotate(ele, 2, DPoint3d.Zero, Math.PI / 2);
+                                        MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, Math.PI / 2);
                                     }
                                 }
                                 else
                                 {
                                     if (inof.AnchorDirection.Equals("起锚"))
                                     {
-                                        MSUtil.Rotate(ele, 2, DPoint3d.Zero, Math.PI / 2);
+                                        MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, Math.PI / 2);
                                         ele = KSJElementHelper.PlanElementMirror(ele, new DPoint3d() { X = 0, Y = 0, Z = 0 }, new DPoint3d() { X = -9, Y = 0, Z = 0 }, true);
                                     }
                                     else
                                     {
-                                        MSUtil.Rotate(ele, 2, DPoint3d.Zero, Math.PI / 2);
+                                        MSUtil.Rotate(ele, RotateType.Z, DPoint3d.Zero, Math.PI / 2);
                                     }
                                 }
                                 MSUtil.Move(ele, new DPoint3d(0, 0, inof.AnchorDistance));
@@ -469,7 +469,7 @@ namespace milavan.BIMDesign.OCL
                                 // Move first, then rotate about the moved point, so the parts turn
                                 // in place about the mast position rather than about the origin.
                                 MSUtil.Move(it, point);
-                                MSUtil.Rotate(it, 2, point, angle + xDirection * Math.PI * 0.5);
+                                MSUtil.Rotate(it, RotateType.Z, point, angle + xDirection * Math.PI * 0.5);
                                 // Elements are added to the model only after positioning, so no
                                 // half-placed part is stored.
                                 it.AddToModel();

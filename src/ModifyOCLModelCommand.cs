@@ -261,10 +261,10 @@ namespace milavan.BIMDesign.OCL
                                                 // its elevation. Moving comes before rotating so the
                                                 // rotation pivots on pt_first.
                                                 e.Move(new DPoint3d(pt_first.X, pt_first.Y, pt_first.Z - 0.3));
-                                                // Rotates about axis 2 by the tangent plus or minus
+                                                // Rotates about Z by the tangent plus or minus
                                                 // a quarter turn. Example: tangent 0 and Cx = -3
                                                 // give -π/2, while Cx = 3 gives π/2.
-                                                e.Rotate(2, pt_first, angle + xDirection * Math.PI / 2);
+                                                e.Rotate(RotateType.Z, pt_first, angle + xDirection * Math.PI / 2);
                                                 e.AddToModel();
                                             }
                                             // The modified flag is cleared only when something was

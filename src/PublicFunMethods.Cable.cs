@@ -527,7 +527,7 @@ namespace milavan.BIMDesign.OCL
                         DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, strCellLibPath);
                     if (cell2 != null)
                     {
-                        MSUtil.Rotate(cell2, 2,
+                        MSUtil.Rotate(cell2, RotateType.Z,
                             DPoint3d.Zero, alignmentpoit.TangentDirection);
                         MSUtil.Move(cell2, dPoint2);
                         lstElem.Add(cell2);
@@ -540,7 +540,7 @@ namespace milavan.BIMDesign.OCL
                         new DPoint3d(1, 1, 1), true, strCellLibPath);
                     if (cell3 != null)
                     {
-                        MSUtil.Rotate(cell3, 2,
+                        MSUtil.Rotate(cell3, RotateType.Z,
                             DPoint3d.Zero, alignmentpoit.TangentDirection);
                         MSUtil.Move(cell3, carrierPoint);
                         lstElem.Add(cell3);
@@ -591,7 +591,7 @@ namespace milavan.BIMDesign.OCL
                     Element cell = KSJCell.CreateCellFromLib("弹性吊索线夹", DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, strCellLibPath);
                     if (cell != null)
                     {
-                        MSUtil.Rotate(cell, 2,
+                        MSUtil.Rotate(cell, RotateType.Z,
                             DPoint3d.Zero, alignmentpoit.TangentDirection);
                         MSUtil.Move(cell, ptsContact[i]);
                         lstElem.Add(cell);
@@ -601,7 +601,7 @@ namespace milavan.BIMDesign.OCL
                     Element cell1 = KSJCell.CreateCellFromLib("弹性吊索线夹", DPoint3d.Zero, DMatrix3d.Identity, new DPoint3d(1, 1, 1), true, strCellLibPath);
                     if (cell1 != null)
                     {
-                        MSUtil.Rotate(cell1, 2,
+                        MSUtil.Rotate(cell1, RotateType.Z,
                             DPoint3d.Zero, alignmentpoit.TangentDirection);
                         MSUtil.Move(cell1, ptsContact[i + 3]);
                         lstElem.Add(cell1);
@@ -709,7 +709,7 @@ namespace milavan.BIMDesign.OCL
                                 DPoint3d basePoint = AlignmentUtil.GetPointAtThreeDSpace(alignment, infos[i - 1].Distance, cellInfoModel1.Cx);
 
                                 LinearPoint point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(basePoint);
-                                MSUtil.Rotate(cell1, 2,
+                                MSUtil.Rotate(cell1, RotateType.Z,
                                     DPoint3d.Zero,
                                     point1.TangentDirection);
                                 MSUtil.Move(cell1, new DPoint3d(basePoint.X, basePoint.Y, basePoint.Z + 7.8));
@@ -728,7 +728,7 @@ namespace milavan.BIMDesign.OCL
                                 nClampIndex++;
                                 DPoint3d basePoint = AlignmentUtil.GetPointAtThreeDSpace(alignment, infos[i + 1].Distance, cellInfoModel2.Cx);
                                 LinearPoint point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(basePoint);
-                                MSUtil.Rotate(cell2, 2,
+                                MSUtil.Rotate(cell2, RotateType.Z,
                                     DPoint3d.Zero,
                                     Math.PI + point1.TangentDirection);
                                 MSUtil.Move(cell2, new DPoint3d(basePoint.X, basePoint.Y, basePoint.Z + 7.8));
@@ -791,7 +791,7 @@ namespace milavan.BIMDesign.OCL
                             var alignmentpoit = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint);
                             if (cell3 != null)
                             {
-                                MSUtil.Rotate(cell3, 2,
+                                MSUtil.Rotate(cell3, RotateType.Z,
                                     DPoint3d.Zero,
                                     alignmentpoit.TangentDirection);
                                 MSUtil.Move(cell3, dPoint);
@@ -834,7 +834,7 @@ namespace milavan.BIMDesign.OCL
                             alignmentpoit = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint1);
                             if (cell31 != null)
                             {
-                                MSUtil.Rotate(cell31, 2,
+                                MSUtil.Rotate(cell31, RotateType.Z,
                                     DPoint3d.Zero,
                                     alignmentpoit.TangentDirection);
                                 MSUtil.Move(cell31, dPoint1);
@@ -861,7 +861,7 @@ namespace milavan.BIMDesign.OCL
                                     ptContact1.Distance(ptContact2) * 0.5);
                                 alignmentpoit = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint);
 
-                                MSUtil.Rotate(cell4, 2,
+                                MSUtil.Rotate(cell4, RotateType.Z,
                                     DPoint3d.Zero,
                                     alignmentpoit.TangentDirection);
                                 MSUtil.Move(cell4, dPoint);
@@ -908,7 +908,7 @@ namespace milavan.BIMDesign.OCL
                                 if (cell5 != null)
                                 {
                                     lstElem.Add(cell5);
-                                    MSUtil.Rotate(cell5, 2,
+                                    MSUtil.Rotate(cell5, RotateType.Z,
                                         DPoint3d.Zero,
                                         alignmentpoit.TangentDirection + Math.PI);
                                     MSUtil.Move(cell5, dPoint);
@@ -947,7 +947,7 @@ namespace milavan.BIMDesign.OCL
                                     ptContact3.Distance(ptContact2) * 0.5);
                                 alignmentpoit = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint);
 
-                                MSUtil.Rotate(cell51, 2,
+                                MSUtil.Rotate(cell51, RotateType.Z,
                                     DPoint3d.Zero,
                                     alignmentpoit.TangentDirection + Math.PI);
                                 MSUtil.Move(cell51, dPoint);
@@ -993,7 +993,7 @@ namespace milavan.BIMDesign.OCL
                                 if (cell6 != null)
                                 {
                                     lstElem.Add(cell6);
-                                    MSUtil.Rotate(cell6, 2,
+                                    MSUtil.Rotate(cell6, RotateType.Z,
                                         DPoint3d.Zero,
                                         alignmentpoit.TangentDirection);
                                     MSUtil.Move(cell6, dPoint);
@@ -1082,7 +1082,7 @@ namespace milavan.BIMDesign.OCL
                         if (cell1 != null)
                         {
                             LinearPoint point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(basePoint);
-                            MSUtil.Rotate(cell1, 2,
+                            MSUtil.Rotate(cell1, RotateType.Z,
                                 DPoint3d.Zero,
                                 point1.TangentDirection);
                             MSUtil.Move(cell1, new DPoint3d(basePoint.X, basePoint.Y, basePoint.Z + 9.8));
@@ -1096,7 +1096,7 @@ namespace milavan.BIMDesign.OCL
                         if (cell2 != null)
                         {
                             LinearPoint point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(basePoint1);
-                            MSUtil.Rotate(cell2, 2,
+                            MSUtil.Rotate(cell2, RotateType.Z,
                                 DPoint3d.Zero,
                                 Math.PI + point1.TangentDirection);
                             MSUtil.Move(cell2, new DPoint3d(basePoint1.X, basePoint1.Y, basePoint1.Z + 9.8));
@@ -1132,7 +1132,7 @@ namespace milavan.BIMDesign.OCL
                             dPoint.Z -= dysus;
                             LinearPoint point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint);
 
-                            MSUtil.Rotate(cell3, 2,
+                            MSUtil.Rotate(cell3, RotateType.Z,
                                 DPoint3d.Zero,
                                 point1.TangentDirection);
                             MSUtil.Move(cell3, dPoint);
@@ -1149,7 +1149,7 @@ namespace milavan.BIMDesign.OCL
                             dPoint1.Z -= dysus;
                             point1 = alignment.PlanGeometry.ProjectPointOnPerpendicular(dPoint1);
 
-                            MSUtil.Rotate(cell31, 2,
+                            MSUtil.Rotate(cell31, RotateType.Z,
                                 DPoint3d.Zero,
                                 point1.TangentDirection);
                             MSUtil.Move(cell31, dPoint1);
